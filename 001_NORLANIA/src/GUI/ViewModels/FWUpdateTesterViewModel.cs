@@ -1,0 +1,25 @@
+using NORLANIA.HID.Commands;
+using NORLANIA.HID;
+using tester_updater;
+using NORLANIA.GUI.Commands;
+
+namespace NORLANIA.GUI.ViewModels
+{
+    /// <summary>
+    /// Holds no state or commands. Dispose only defers to the base class.
+    /// </summary>
+    public class FWUpdateTesterViewModel : ViewModelBase
+    {
+        public FWUpdateTesterViewModel()
+        {
+            return;
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            return;
+        }
+
+    }
+}

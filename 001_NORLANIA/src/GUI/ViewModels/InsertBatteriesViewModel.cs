@@ -1,0 +1,18 @@
+namespace NORLANIA.GUI.ViewModels
+{
+    /// <summary>
+    /// Has no state, commands or subscriptions, so Dispose only defers to the base.
+    /// </summary>
+    public class InsertBatteriesViewModel : ViewModelBase
+    {
+        public InsertBatteriesViewModel()
+        {
+
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+        }
+    }
+}

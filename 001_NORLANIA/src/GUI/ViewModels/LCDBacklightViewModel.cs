@@ -1,0 +1,47 @@
+using System.Timers;
+using NORLANIA.Storage;
+using NORLANIA.Prilano;
+using NORLANIA.GUI.ViewModels;
+using NORLANIA.Stores;
+using NORLANIA.GUI.UserControls;
+using NORLANIA.FunctionTest;
+
+namespace NORLANIA.GUI.ViewModels
+{
+    /// <summary>
+    /// Offers skipping only while the backlight step is active and in the skippable state.
+    /// </summary>
+    public class LCDBacklightViewModel : ViewModelBase
+    {
+        NORLANIA.Stores.TestStepStore _testStepStore;
+
+        public bool IsActiveSkippable
+        {
+            get
+            {
+                // Computed from the store on every read, so the view learns of changes only
+                // through the notification below.
+                return _testStepStore.ActiveTestStep is LCDBacklightTestStep && _testStepStore.ActiveTestStep.State == TestState.ACTIVE_SKIPPABLE;
+            }
+        }
+
+        public LCDBacklightViewModel(TestStepStore testStepStore)
+        {
+            _testStepStore = testStepStore;
+
+            _testStepStore.CurrentTestStepChanged += _testStepStore_CurrentTestStepChanged;
+        }
+
+        private void _testStepStore_CurrentTestStepChanged()
+        {
+            OnPropertyChanged(nameof(IsActiveSkippable));
+        }
+
+        public override void Dispose()
+        {
+            // Unsubscribing keeps the store from raising events into a disposed view model.
+            _testStepStore.CurrentTestStepChanged -= _testStepStore_CurrentTestStepChanged;
+            base.Dispose();
+        }
+    }
+}

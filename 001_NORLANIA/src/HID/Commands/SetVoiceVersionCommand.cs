@@ -1,0 +1,40 @@
+using NORLANIA.Util;
+using System;
+using Protocol;
+
+namespace NORLANIA.HID.Commands
+{
+    public class SetVoiceVersionCommand : ProtocolCommandBase
+    {
+        byte[] commandArray = new byte[] { 38, 3, 0, 0, 0 };
+        
+        /// <summary>
+        /// Versions are cast to byte, so values above 255 wrap (300 becomes 44). Minor comes before
+        /// major in the packet.
+        /// </summary>
+        public SetVoiceVersionCommand(int voice_major, int voice_minor)
+        {
+            commandArray[2] = (byte)voice_minor;
+            commandArray[3] = (byte)voice_major;
+        }
+
+        public override void Execute()
+        {
+            IProtocol protocol = ProtocolDongle.Instance;
+
+            // The accepted answer has the same command id, length 1 and status 0.
+            protocol.SetPulseRule(received => received[0] == commandArray[0] && received[1] == 1 && received[2] == 0);
+
+            if (!protocol.Send(USB_PROTOCOL.PROTOCOL_DONGLE_CONTR_IN, commandArray, (byte)commandArray.Length))
+            {
+                //unlock handle and thereby the pulse rule
+                protocol.ResetPulseRule();
+                Console.WriteLine("Command could not be send. - " + ToString());
+            }
+            else
+            {
+                protocol.WaitForReceive(3000);
+            }
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using NORLANIA.license;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Net.Http;
+using System.Text;
+
+namespace NORLANIA.Server
+{
+    /// <summary>
+    /// Same body shape as PutUpdateReportRequest: optional session, then report and date. Only the
+    /// reply status is kept.
+    /// </summary>
+    public class PutTestReportRequest : HttpRequestBase<EmptyResponse>
+    {
+        string _session => SessionManager.SessionToken;
+
+        JObject _report;
+        long _date;
+
+        public PutTestReportRequest(JObject report, long date)
+        {
+            _report = report;
+            _date = date;
+        }
+
+        protected override string Url => ApiEndpoints.PutTestReport;
+        protected override System.TimeSpan RequestTimeout => base.RequestTimeout;
+
+        protected override HttpMethod Method => base.Method;
+
+        protected override HttpContent CreateContent()
+        {
+            var jsonConfigs = new JObject();
+
+            // only for authenticated the session is present
+            if (NORLANIALicenseManager.Instance.ActiveLicense.Level >= License.ORGANIZATION)
+            {
+                jsonConfigs.Add("session", _session);
+            }
+
+            // Report and date go into the body at every license level.
+            jsonConfigs.Add("report", _report);
+            jsonConfigs.Add("date", _date);
+
+            return new StringContent(jsonConfigs.ToString(), Encoding.UTF8, "application/json");
+        }
+
+        protected override EmptyResponse HandleResponse(HttpResponseMessage response, string responseBody)
+        {
+            return new EmptyResponse
+            {
+                StatusCode = response.StatusCode
+            };
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace NORLANIA.Stores
+{
+    public class MaintenanceHistoryNavigationStore : WindowNavigationStore
+    {
+        public MaintenanceHistoryNavigationStore()
+        {
+
+        }
+    }
+}

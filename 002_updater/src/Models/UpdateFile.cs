@@ -1,0 +1,7 @@
+namespace updater.Models
+{
+    public class UpdateFile
+    {
+        public Update[] versions;
+    }
+}

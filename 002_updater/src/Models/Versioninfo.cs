@@ -1,0 +1,8 @@
+namespace updater.Models
+{
+    public class Versioninfo
+    {
+        public string version;
+        public string installtype;
+    }
+}
