@@ -83,8 +83,8 @@ namespace NORLANIA.FileHandling
             }
             csvSb.Add(TranslationSource.Instance["xd210_family"]);
 
-            // Relies on the enum order: any level at or above PREMIUM gets these columns.
-            if (_licenceLevel >= LicenceLevel.PREMIUM)
+            // Relies on the enum order: any level at or above Developer gets these columns.
+            if (_licenceLevel >= LicenceLevel.Developer)
             {
                 csvSb.Add(TranslationSource.Instance["xd204_manufacturing_date"]);
                 csvSb.Add(TranslationSource.Instance["xd217_serial_number_supply"]);
@@ -105,7 +105,7 @@ namespace NORLANIA.FileHandling
 
             // Needs both the licence level and family 1; the matching row block checks the same
             // pair.
-            if (_licenceLevel >= LicenceLevel.BASIC && prilano2Store.DeviceFamily == 1)
+            if (_licenceLevel >= LicenceLevel.Organization && prilano2Store.DeviceFamily == 1)
             {
                 csvSb.Add(TranslationSource.Instance["xd110_dark_mode"]);
                 csvSb.Add(TranslationSource.Instance["xd120_silent_mode"]);
@@ -130,7 +130,7 @@ namespace NORLANIA.FileHandling
             csvSb.Add(TranslationSource.Instance["xd207_bootloader_ble_version"]);
 
             //Menu Visibility
-            if (_licenceLevel >= LicenceLevel.BASIC && prilano2Store.DeviceFamily == 1)
+            if (_licenceLevel >= LicenceLevel.Organization && prilano2Store.DeviceFamily == 1)
             {
                 csvSb.Add(TranslationSource.Instance["xd211_show_group_check"]); //MenuGroupCheckVisibility
                 csvSb.Add(TranslationSource.Instance["xd212_show_device_settings"]);
@@ -174,7 +174,7 @@ namespace NORLANIA.FileHandling
             // DeviceFamily.
             csvSb.Add(this.ConvertValueToString(MappingDictionariesPrilano2.Family[prilano.Family]));
 
-            if (_licenceLevel >= LicenceLevel.PREMIUM)
+            if (_licenceLevel >= LicenceLevel.Developer)
             {
                 csvSb.Add(this.ConvertValueToString(prilano.ManufacturingDate));
                 csvSb.Add(this.ConvertValueToString(prilano.SerialSupply));
@@ -192,7 +192,7 @@ namespace NORLANIA.FileHandling
             csvSb.Add(this.ConvertValueToString(MappingDictionariesPrilano2.AutoRevertSearchToSendTimeout[prilano.AutoRevertSearchToSendTimeout]));
             csvSb.Add(this.ConvertValueToString(MappingDictionariesPrilano2.BoolToOnOffString[prilano.VitalData]));
 
-            if (_licenceLevel >= LicenceLevel.BASIC && prilano2Store.DeviceFamily == 1)
+            if (_licenceLevel >= LicenceLevel.Organization && prilano2Store.DeviceFamily == 1)
             {
                 csvSb.Add(this.ConvertValueToString(MappingDictionariesPrilano2.BoolToOnOffString[prilano.DarkMode]));
                 csvSb.Add(this.ConvertValueToString(MappingDictionariesPrilano2.BoolToOnOffString[prilano.SilentMode]));
@@ -216,7 +216,7 @@ namespace NORLANIA.FileHandling
             csvSb.Add(this.ConvertValueToString(prilano.BootloaderBLEVersionWithSVN));
 
             //Menu Visibility
-            if (_licenceLevel >= LicenceLevel.BASIC && prilano2Store.DeviceFamily == 1)
+            if (_licenceLevel >= LicenceLevel.Organization && prilano2Store.DeviceFamily == 1)
             {
                 csvSb.Add(this.ConvertValueToString(MappingDictionariesPrilano2.BoolToOnOffString[prilano.ShowGroupCheckMenuVisibility]));
                 csvSb.Add(this.ConvertValueToString(MappingDictionariesPrilano2.BoolToOnOffString[prilano.ShowSettingsMenuVisibility]));

@@ -112,7 +112,7 @@ namespace NORLANIA.FunctionTest
                 EmptyResponse service_response;
 
                 // Auto-Entry new device service date
-                if (NORLANIALicenseManager.Instance.ActiveLicense.Level >= LicenseLevel.DEVELOPER)
+                if (NORLANIALicenseManager.Instance.ActiveLicense.Level >= LicenceLevel.Developer)
                 {
                     // This stays 0 unless some NextMaintenanceDateTestStep has PASSED. In that
                     // case it holds the device's next service date at midnight, converted to UTC
@@ -135,7 +135,7 @@ namespace NORLANIA.FunctionTest
                 service_response = new EmptyResponse();
                 // Both branches send the same report and timestamp. Only the argument to SendAsync
                 // depends on the license level.
-                if (NORLANIALicenseManager.Instance.ActiveLicense.Level >= LicenseLevel.DEVELOPER)
+                if (NORLANIALicenseManager.Instance.ActiveLicense.Level >= LicenceLevel.Developer)
                 {
                     service_response = await new PutTestReportRequest(json_o, UtcDateTime.NowUnixMilliseconds()).SendAsync(true);
                 }

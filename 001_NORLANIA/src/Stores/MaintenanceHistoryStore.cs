@@ -7,6 +7,7 @@ using NORLANIA.FunctionTest;
 using NORLANIA.license;
 using NORLANIA.Util;
 using NORLANIA.Server;
+using NORLANIA.Server.Models;
 using System.Windows;
 
 namespace NORLANIA.Stores
@@ -43,6 +44,14 @@ namespace NORLANIA.Stores
         public DeviceMetadata LoadedDeviceMetadata { get; set; } = new DeviceMetadata();
 
         public MaintenanceHistoryStore() { }
+
+        // Older API that the side panel view models read: the App's store, the selected entry, the
+        // device record and the merged device.
+        public static MaintenanceHistoryStore Instance => App.ServiceManager.RequestServiceOfType<MaintenanceHistoryStore>();
+        public IMaintenanceEntry SelectedDevice { get; set; }
+        public DeviceRecord ServerRecord { get; set; }
+        public event Action ServerRecordChanged;
+        public MergedPrilano2 Merged { get; set; }
 
         /// <summary>
         /// Only sets the serial number and raises LoadedSerialNumberChanged. Loading the history is

@@ -55,7 +55,7 @@ namespace NORLANIA.Stores
             }
         }
 
-        private TestState _overallState = TestState.READY;
+        private TestState _overallState = TestState.QUEUED;
 
         public TestState OverallState
         {
@@ -440,7 +440,7 @@ namespace NORLANIA.Stores
         /// </summary>
         private ObservableCollection<TestStep> GetTestSteps()
         {
-            if (NORLANIALicenseManager.Instance.ActiveLicense.Level >= 200) // L200='Service'
+            if (NORLANIALicenseManager.Instance.ActiveLicense.Level >= LicenceLevel.Service)
             {
                 return DefaultServiceTestSteps();
             }

@@ -1,4 +1,4 @@
-using NORLANIA.FileHandling;
+using NORLANIA.Stores;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -26,15 +26,15 @@ namespace NORLANIA.Util
                     Process.Start(executable);
                 }
             } else if (!quiet && MessageBox.Show(
-                GUI.TranslationSource.Instance["xs048_update_error"],
-                GUI.TranslationSource.Instance["xg073_failed_update_check"],
+                TranslationSource.Instance["xs048_update_error"],
+                TranslationSource.Instance["xg073_failed_update_check"],
                 MessageBoxButton.YesNo,
                 MessageBoxImage.Error
                 ) == MessageBoxResult.Yes)
             {
                 MessageBox.Show(
-                    GUI.TranslationSource.Instance["xs049_update_error2"],
-                    GUI.TranslationSource.Instance["xg073_failed_update_check"],
+                    TranslationSource.Instance["xs049_update_error2"],
+                    TranslationSource.Instance["xg073_failed_update_check"],
                     MessageBoxButton.OK,
                     MessageBoxImage.Information);
             }
@@ -46,7 +46,7 @@ namespace NORLANIA.Util
         /// </summary>
         public static void check_for_update_delayed()
         {
-            if (Context.Instance.Settings.automatic_update_check_active)
+            if (App.ServiceManager.RequestServiceOfType<ContextStore>().Settings.automatic_update_check_active)
             {
                 new Thread(() => {
                     Thread.Sleep(3000);

@@ -47,7 +47,7 @@ namespace NORLANIA.HID.Commands
             _prilano.BatteryLevel = data[34];
 
             _prilano.MaintenanceMode = true;
-            Prilano2Store.Instance.Update();
+            App.ServiceManager.RequestServiceOfType<Prilano2Store>().Update();
 
             // search is initiated from gui, after scan is enabled again, we need to stop the search again!
             SYVALIXCommandHandler.connection_state.is_scanning = false;
