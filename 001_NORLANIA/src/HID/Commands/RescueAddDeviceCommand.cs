@@ -47,7 +47,7 @@ namespace NORLANIA.HID.Commands
             _prilano.BatteryLevel = data[34];
 
             _prilano.MaintenanceMode = true;
-            App.ServiceManager.RequestServiceOfType<Prilano2Store>().Update();
+            Prilano2Store.Instance.Update();
 
             // search is initiated from gui, after scan is enabled again, we need to stop the search again!
             SYVALIXCommandHandler.connection_state.is_scanning = false;
