@@ -44,7 +44,7 @@ namespace NORLANIA.GUI.ViewModels
 
         // ##### states of license ########
 
-        public bool IsLicenseExpired => NORLANIALicenseManager.Instance.LicenseStatus != LicenseStatus.NONE && NORLANIALicenseManager.Instance.ActiveLicense.ExpirationDate < DateTime.Now && !WasNewLicenseFileLoaded;
+        public bool IsLicenseExpired => NORLANIALicenseManager.Instance.LicenseStatus != LicenseStatus.UNDEFINED && NORLANIALicenseManager.Instance.ActiveLicense.ExpirationDate < DateTime.Now && !WasNewLicenseFileLoaded;
 
         // ### displaying text at top left of button area ###
 
@@ -58,7 +58,7 @@ namespace NORLANIA.GUI.ViewModels
         public bool IsValidNotExpiredLicense => NORLANIALicenseManager.Instance.LicenseStatus == LicenseStatus.VALID && NORLANIALicenseManager.Instance.ActiveLicense.ExpirationDate >= DateTime.Now && !WasNewLicenseFileLoaded && (_contextStore.Settings.active_license_level > NORLANIA.license.LicenceLevel.None || NORLANIALicenseManager.Instance.ActiveLicense.Level != NORLANIA.license.LicenceLevel.Developer);
 
         //  valid license found but not for this device (UID doesnt match)
-        public bool WasLicenseForThisPCFound => NORLANIALicenseManager.Instance.LicenseStatus != LicenseStatus.NONE && NORLANIALicenseManager.Instance.ActiveLicense.UID == NORLANIALicenseManager.Instance.MachineUID && !WasNewLicenseFileLoaded || NORLANIALicenseManager.Instance.ActiveLicense.Type == NORLANIA.license.LicenseType.Volume && !WasNewLicenseFileLoaded;
+        public bool WasLicenseForThisPCFound => NORLANIALicenseManager.Instance.LicenseStatus != LicenseStatus.UNDEFINED && NORLANIALicenseManager.Instance.ActiveLicense.UID == NORLANIALicenseManager.Instance.MachineUID && !WasNewLicenseFileLoaded || NORLANIALicenseManager.Instance.ActiveLicense.Type == NORLANIA.license.LicenseType.Volume && !WasNewLicenseFileLoaded;
         
         // ### show individual settings / no restrictive settings ###
         public bool IsFirstLicenseDisplay => NORLANIALicenseManager.Instance.LicenseStatus == LicenseStatus.VALID && !_contextStore.Settings.license_dialog_shown;
