@@ -47,7 +47,7 @@ namespace Tests.Norlania
 
             XmlDocument doc = new XmlDocument { PreserveWhitespace = true };
             doc.LoadXml(LicenceXml);
-            using (RSACryptoServiceProvider key = new RSACryptoServiceProvider(2048))
+            using (RSACryptoServiceProvider key = new RSACryptoServiceProvider(1024))
             {
                 SignedXml signed = new SignedXml(doc) { SigningKey = key };
                 Reference reference = new Reference("");
