@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace NORLANIA.Util
 {
@@ -7,7 +8,7 @@ namespace NORLANIA.Util
     /// no entry throws KeyNotFoundException, so use TryGetValue where a device may report an
     /// unlisted code.
     /// </summary>
-    public static class SYVALIXLookUpTable
+    public static class MappingDictionariesPrilano2
     {
         public static readonly Dictionary<byte, bool> EnableDisableState = new()
         {
@@ -37,13 +38,13 @@ namespace NORLANIA.Util
             { 255, "user select" },
         };
 
-        public static readonly Dictionary<byte, string> AudioGuidance = new()
+        public static readonly Dictionary<int, string> AudioGuidance = new()
         {
             { 0, "Analog" },
             { 1, "Digital" },
         };
 
-        public static readonly Dictionary<byte, string> FineSearchGuidance = new()
+        public static readonly Dictionary<int, string> FineSearchGuidance = new()
         {
             { 0, "Cross" },
             { 1, "Arrow" },
@@ -52,28 +53,51 @@ namespace NORLANIA.Util
             { 4, "Guided Pro" },
         };
 
-        public static readonly Dictionary<byte, string> AutoRevertSearchToSendTimeout = new()
+        public static readonly Dictionary<int, string> AutoRevertSearchToSendTimeout = new()
         {
             { 0, "2min" },
             { 1, "4min" },
         };
 
-        public static readonly Dictionary<byte, string> GroupCheckDistance = new()
+        public static readonly Dictionary<int, string> GroupCheckDistance = new()
         {
             { 0, "Touring, 1m" },
             { 1, "Snowmobile, 5m" },
         };
 
-        public static readonly Dictionary<byte, string> BatteryType = new()
+        public static readonly Dictionary<int, string> BatteryType = new()
         {
             { 0, "al" },
             { 1, "li" },
         };
 
-        public static readonly Dictionary<byte, string> Family = new()
+        public static readonly Dictionary<int, string> Family = new()
         {
             { 0, "2" },
             { 1, "S2" }
         };
+
+        public static readonly Dictionary<bool, int> BoolToInt = new()
+        {
+            { false, 0 },
+            { true, 1 },
+        };
+
+        public static readonly Dictionary<bool, string> BoolToOnOffString = new()
+        {
+            { false, "Off" },
+            { true, "On" },
+        };
+
+        public static readonly Dictionary<bool, string> BoolToPassedFailedString = new()
+        {
+            { false, "Failed" },
+            { true, "Passed" },
+        };
+
+        /// <summary>
+        /// Language read the other way round, from the tag to its code.
+        /// </summary>
+        public static readonly Dictionary<string, int> LanguageReverseToInt = Language.ToDictionary(entry => entry.Value, entry => (int)entry.Key);
     }
 }
