@@ -14,7 +14,6 @@ using NORLANIA.FileHandling;
 using NORLANIA.HID.Commands;
 using NORLANIA.Commands;
 using NORLANIA.Stores;
-using NORLANIA.Hardware;
 using NORLANIA.license;
 using NORLANIA.Util;
 

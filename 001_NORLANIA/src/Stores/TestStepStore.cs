@@ -10,7 +10,6 @@ using NORLANIA.Commands;
 using NORLANIA.Commands.BLECommands;
 using NORLANIA.FunctionTest;
 using NORLANIA.HID;
-using NORLANIA.HID.AbstractClasses;
 using NORLANIA.HID.Commands;
 using NORLANIA.license;
 using NORLANIA.Models;

@@ -6,7 +6,6 @@ using NORLANIA.FunctionTest;
 using NORLANIA.GUI.Commands;
 using NORLANIA.license;
 using NORLANIA.Models;
-using NORLANIA.Ports;
 using NORLANIA.Stores;
 using NORLANIA.Util;
 

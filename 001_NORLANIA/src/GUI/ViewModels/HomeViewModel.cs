@@ -9,7 +9,6 @@ using System;
 using NORLANIA.Util;
 using NORLANIA.Commands;
 using NORLANIA.Stores;
-using NORLANIA.GUI.Models;
 using NORLANIA.HID.Commands;
 using NORLANIA.HID;
 

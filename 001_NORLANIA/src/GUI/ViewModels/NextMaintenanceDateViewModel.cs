@@ -5,7 +5,6 @@ using NORLANIA.Stores;
 using NORLANIA.GUI.Commands;
 using System.Windows.Controls;
 using System.Windows;
-using NORLANIA.Storage;
 using System.Windows.Interop;
 using NORLANIA.license;
 

@@ -9,7 +9,6 @@ using System.Windows;
 using NORLANIA.Util;
 using NORLANIA.Commands;
 using NORLANIA.Models;
-using NORLANIA.Services;
 using NORLANIA.Stores;
 using NORLANIA.FunctionTest;
 

@@ -1,9 +1,7 @@
 using System.Timers;
-using NORLANIA.Storage;
 using NORLANIA.Prilano;
 using NORLANIA.GUI.ViewModels;
 using NORLANIA.Stores;
-using NORLANIA.GUI.UserControls;
 using NORLANIA.FunctionTest;
 
 namespace NORLANIA.GUI.ViewModels

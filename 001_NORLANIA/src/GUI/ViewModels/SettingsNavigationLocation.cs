@@ -2,9 +2,6 @@ using System.Windows;
 using System.Net.Security;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using NORLANIA.Custodian.Resources;
-using NORLANIA.Custodian.ViewModels;
-using NORLANIA.Custodian.Models.License;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
 
