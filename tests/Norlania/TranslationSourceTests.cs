@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using NORLANIA.GUI.Resources;
+using NORLANIA.Util;
+using Xunit;
+
+namespace Tests.Norlania
+{
+    // The program's texts come from TranslationSource, by key, in the chosen language.
+    public class TranslationSourceTests
+    {
+        // The language commands live in TitlebarViewModel, which cannot run without WPF; they set
+        // TranslationSource.CurrentCulture, as this test does.
+        [Fact]
+        public void LanguageChangeSwitchesCultureAndRefreshesBoundTexts()
+        {
+            TranslationSource source = TranslationSource.Instance;
+            List<string> changed = new List<string>();
+            PropertyChangedEventHandler handler = (sender, e) => changed.Add(e.PropertyName);
+            source.PropertyChanged += handler;
+            try
+            {
+                source.CurrentCulture = new CultureInfo("fr");
+
+                Assert.Equal("fr", source.CurrentCulture.Name);
+                Assert.Equal(new[] { string.Empty }, changed);
+                // No French texts ship, so the English ones stand in.
+                Assert.Equal("Error", source["xg070_error"]);
+            }
+            finally
+            {
+                source.PropertyChanged -= handler;
+                source.CurrentCulture = null;
+            }
+        }
+
+        [Fact]
+        public void EveryKeyTheCodeReadsHasAText()
+        {
+            IEnumerable<string> keys = typeof(Resources).GetProperties(BindingFlags.Public | BindingFlags.Static)
+                .Where(p => p.PropertyType == typeof(string)).Select(p => p.Name)
+                .Append("xg073_failed_update_check");
+
+            Assert.Equal(649, keys.Count());
+            Assert.All(keys, key => Assert.NotNull(TranslationSource.Instance[key]));
+        }
+
+        [Fact]
+        public void UnknownKeyGivesNoText()
+        {
+            Assert.Null(TranslationSource.Instance["xz999_no_such_key"]);
+        }
+    }
+}
