@@ -225,7 +225,7 @@ namespace TaldaLia
 
         /// <summary>
         /// Folder paths are set first, then both folders are created, and the configuration is
-        /// assigned last.
+        /// assigned; the predefined limit sets are loaded last.
         /// </summary>
         public static void Init()
         {
@@ -257,6 +257,7 @@ namespace TaldaLia
             
             // load configuration
             Configuration = new Configuration();
+            LimitSetList = Predefines.LimitSetList.Load(PredefinesFilePath);
             
         }
 

@@ -6,7 +6,7 @@ using TaldaLia.HID;
 using TaldaLia.Protocol;
 using TaldaLia.Scheduling;
 using TaldaLia.Scheduling.Tasks;
-using TaldaLia.Setup;
+using static TaldaLia.Setup;
 using System;
 using System.Collections;
 using System.Reflection;
@@ -20,6 +20,7 @@ namespace TaldaLia.Control
     /// </summary>
     class MeltafenControl : IDisposable
     {
+        private static Configuration Configuration => Setup.Configuration;
         private static readonly log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         public delegate void FatalErrorDelegate(FatalErrors fatalError);

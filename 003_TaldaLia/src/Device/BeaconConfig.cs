@@ -144,7 +144,7 @@ namespace TaldaLia.Device
             ShowMenuAdvSearchSettings,
             ShowDialogRegistration,
             ShowMenuGroupCheckMainMenu,
-            ShowMenuSettingsMainMenu,
+            ShowMenuSettingsMainMenu, MaxMenus = ShowMenuSettingsMainMenu
         }
 
         /// <summary>
@@ -1929,7 +1929,7 @@ namespace TaldaLia.Device
                                                 // A bad picture is logged and skipped so that it
                                                 // never fails the whole file. That covers invalid
                                                 // base64, data that is not an image, and a status
-                                                // other than StatusOk.
+                                                // other than Valid.
                                                 try
                                                 {
                                                     // The stream is not disposed, because GDI+ needs the
@@ -1939,7 +1939,7 @@ namespace TaldaLia.Device
                                                     // The two false arguments turn off embedded colour
                                                     // management and image data validation.
                                                     var picture = new BeaconPicture(Image.FromStream(img, false, false));
-                                                    if (picture.Status == BeaconPicture.State.StatusOk)
+                                                    if (picture.Status == BeaconPicture.BeaconPictureStatus.Valid)
                                                     {
                                                         beaconAutoConfiguration.Picture = picture;
                                                     }

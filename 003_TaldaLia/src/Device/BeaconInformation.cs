@@ -50,6 +50,28 @@ namespace TaldaLia.Device
         public const UInt32 DataSelectionSetComplete = 0xFFFFFFFF;
 
         /// <summary>
+        /// Configuration selection bits, as TaskBeaconWriteConfiguration reads them; they are the
+        /// BeaconConfig bits.
+        /// </summary>
+        public const UInt32 DataSelectionOwner = BeaconConfig.DataSelectionOwner, DataSelectionLanguage = BeaconConfig.DataSelectionLanguage, DataSelectionSearchMode = BeaconConfig.DataSelectionSearchMode,
+            DataSelectionPinPointLook = BeaconConfig.DataSelectionPinPointLook, DataSelectionRevertTime = BeaconConfig.DataSelectionRevertTime, DataSelectionAutoRevertToSend = BeaconConfig.DataSelectionAutoRevertToSendMode,
+            DataSelectionVitalInfo = BeaconConfig.DataSelectionVitalInfo, DataSelectionGroupTestMode = BeaconConfig.DataSelectionGroupTestMode, DataSelectionGroupTestType = BeaconConfig.DataSelectionGroupTestType,
+            DataSelectionWLinkMode = BeaconConfig.DataSelectionWLinkMode, DataSelectionShowMenuDeviceReset = BeaconConfig.DataSelectionDeviceReset, DataSelectionShowMenuService = BeaconConfig.DataSelectionService,
+            DataSelectionShowMenuGroupTest = BeaconConfig.DataSelectionGroupTest, DataSelectionShowDialogRegistration = BeaconConfig.DataSelectionDialogRegistration, DataSelectionTone = BeaconConfig.DataSelectionTone,
+            DataSelectionSilentMode = BeaconConfig.DataSelectionSilentMode, DataSelectionDarkMode = BeaconConfig.DataSelectionDarkMode, DataSelectionShowMenuContrast = BeaconConfig.DataSelectionContrast,
+            DataSelectionShowMenuAdvSearchSettings = BeaconConfig.DataSelectionAdvSearchSettings, DataSelectionShowMenuGroupCheckMainMeenu = BeaconConfig.DataSelectionShowGroupCheckMainMenu,
+            DataSelectionShowMenuSettingsMainMenu = BeaconConfig.DataSelectionShowSettingsMenuMainMenu, DataSelectionShowMenuD2DUpdate = BeaconConfig.DataSelectionShowD2DUpdate,
+            DataSelectionShowMenuProCheck = BeaconConfig.DataSelectionProCheck, DataSelectionToneOnlyMode = BeaconConfig.DataSelectionToneOnlyMode;
+
+        /// <summary>
+        /// Information bits under the names the device list reads.
+        /// </summary>
+        internal static class RequestFlags
+        {
+            public const UInt32 SELFTEST_RESULT = DataSelectionSelftest, BATTERY = DataSelectionBattery, BATTERY_TYPE = DataSelectionBatteryType;
+        }
+
+        /// <summary>
         /// Sentinel that BatteryLevel accepts besides 0 to 100.
         /// </summary>
         public const int BatteryLevelUnknown = -1;

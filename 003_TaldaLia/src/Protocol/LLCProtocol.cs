@@ -74,7 +74,7 @@ namespace TaldaLia.Protocol
         /// </summary>
         internal enum LlcMessageTypes
         {
-            MeltafenMonOutput = 0x00,			//!< a.k.a. MELTAFEN_MON_OUTPUT
+            MeltafenMonOutput = 0x00, MeltafenMonReply = MeltafenMonOutput,			//!< a.k.a. MELTAFEN_MON_OUTPUT
             MeltafenMonInput = 0x01,			//!< a.k.a. MELTAFEN_MON_INPUT
             PingReq = 0x02,				//!< a.k.a. MELTAFEN_PING_REQ
             PingInd = 0x01,				//!< a.k.a MELTAFEN_PING_IND

@@ -1,5 +1,5 @@
 using TaldaLia.Auxiliary;
-using TaldaLia.Device.BeaconInformation;
+using static TaldaLia.Device.BeaconInformation;
 using TaldaLia.Protocol;
 
 namespace TaldaLia.Scheduling.Commands

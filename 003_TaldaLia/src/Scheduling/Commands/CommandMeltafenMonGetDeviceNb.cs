@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using TaldaLia.Device.BeaconInformation;
+using static TaldaLia.Device.BeaconInformation;
 using TaldaLia.Auxiliary;
 using TaldaLia.Protocol;
 

@@ -1,5 +1,5 @@
 using TaldaLia.Auxiliary;
-using TaldaLia.Device.BeaconConfig;
+using static TaldaLia.Device.BeaconConfig;
 using TaldaLia.Protocol;
 
 namespace TaldaLia.Scheduling.Commands

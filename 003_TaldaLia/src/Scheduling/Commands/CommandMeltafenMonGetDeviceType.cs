@@ -1,6 +1,6 @@
 using System;
 using TaldaLia.Auxiliary;
-using TaldaLia.Device.BeaconConfig;
+using static TaldaLia.Device.BeaconConfig;
 using TaldaLia.Device;
 using TaldaLia.Protocol;
 

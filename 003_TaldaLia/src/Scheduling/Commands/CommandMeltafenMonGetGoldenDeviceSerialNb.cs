@@ -1,8 +1,8 @@
 using System.Text;
-using TaldaLia.Device.BeaconInformation;
+using static TaldaLia.Device.BeaconInformation;
 using TaldaLia.Auxiliary;
 using TaldaLia.Protocol;
-using TaldaLia.Device.BeaconConfig;
+using static TaldaLia.Device.BeaconConfig;
 
 namespace TaldaLia.Scheduling.Commands
 {

@@ -1,6 +1,6 @@
 using System;
 using TaldaLia.Auxiliary;
-using TaldaLia.Device.Dongle;
+using static TaldaLia.Device.Dongle;
 using TaldaLia.Protocol;
 
 namespace TaldaLia.Scheduling.Commands

@@ -1,7 +1,7 @@
 using System;
 using TaldaLia.Auxiliary;
-using TaldaLia.Device.BeaconConfig;
-using TaldaLia.Device.BeaconInformation;
+using static TaldaLia.Device.BeaconConfig;
+using static TaldaLia.Device.BeaconInformation;
 using TaldaLia.Protocol;
 
 namespace TaldaLia.Scheduling.Commands

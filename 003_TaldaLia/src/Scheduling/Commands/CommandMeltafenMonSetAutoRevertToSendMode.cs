@@ -1,7 +1,7 @@
 using System;
 using TaldaLia.Protocol;
 using TaldaLia.Auxiliary;
-using TaldaLia.Device.BeaconConfig;
+using static TaldaLia.Device.BeaconConfig;
 
 
 namespace TaldaLia.Scheduling.Commands

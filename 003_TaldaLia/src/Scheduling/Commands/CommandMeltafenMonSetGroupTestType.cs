@@ -1,4 +1,4 @@
-using TaldaLia.Device.BeaconConfig;
+using static TaldaLia.Device.BeaconConfig;
 using TaldaLia.Protocol;
 
 namespace TaldaLia.Scheduling.Commands

@@ -19,7 +19,7 @@ namespace TaldaLia.Scheduling.Commands
             Owner1 = 1,
             Owner2 = 2,
             Owner3 = 3,
-            Owner4 = 4
+            Owner4 = 4, OwnerMax = 5
         };
 
         public const int OWNERTEXTLENGTH = 16;

@@ -5,7 +5,7 @@ namespace TaldaLia.Scheduling.Tasks
     using System.Runtime.CompilerServices;
     using System.Threading;
     using Device;
-    using Device.DongleConfig;
+    using static TaldaLia.Device.DongleConfig;
     using Scheduling.Commands;
 
     /// <summary>

@@ -136,6 +136,11 @@ namespace TaldaLia.Scheduling.Tasks
             return result;
         }
 
+        public Result Execute(Task parentTask)
+        {
+            return Execute(parentTask, null);
+        }
+
         protected abstract Result ExecuteTask();
 
         protected Result ExecuteCommand(ICommand command)
@@ -250,7 +255,7 @@ namespace TaldaLia.Scheduling.Tasks
             }
             else
             {
-                // A single device reuses the delay constant as its timeout and gets one attempt;
+                // A single device reuses the delay constant as its timeout and gets one retry;
                 // any failure is passed back.
                 result = ExecuteCommand(command, ActivateWLinkBroadcastRepetitionDelay, 1);
                 if (result != Result.Success)
