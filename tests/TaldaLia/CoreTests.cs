@@ -13,26 +13,31 @@ namespace Tests.TaldaLia
     public class CoreTests
     {
         // Setup takes its folders from the common application data and documents folders and
-        // offers no other root, so Init runs from a temporary working folder: under Mono the
-        // documents folder is empty and the user data folder becomes relative to it. The
-        // application data folder lands under CommonApplicationData and is removed afterwards.
+        // offers no other root, so the test cannot point it at a temporary folder. Under Mono the
+        // documents folder is empty and the user data folder lands in the working folder; what the
+        // test creates is removed afterwards, a predefines file found there is put back.
         [Fact]
         public void InitCreatesFoldersConfigurationAndLoadsPredefinedLimitSets()
         {
-            string workFolder = Path.Combine(Path.GetTempPath(), "taldalia-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(workFolder);
-            string previous = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = workFolder;
-            bool appDataExisted = Directory.Exists(DirectoryHelper.GetCommonAppDataFolderPath() + "\\Prilano Maintenance Software");
+            string appData = DirectoryHelper.GetCommonAppDataFolderPath() + "\\Prilano Maintenance Software";
+            string userData = DirectoryHelper.GetCommonDocumentsFolderPath() + "\\Prilano Maintenance Software";
+            string predefines = userData + "\\Predefines.pbp";
+            bool appDataExisted = Directory.Exists(appData);
+            bool userDataExisted = Directory.Exists(userData);
+            byte[] savedPredefines = File.Exists(predefines) ? File.ReadAllBytes(predefines) : null;
             try
             {
+                if (savedPredefines != null)
+                    File.Delete(predefines);
                 Setup.Init();
-                Assert.True(Directory.Exists(Setup.UserDataFolderPath));
+                Assert.Equal(userData, Setup.UserDataFolderPath);
+                Assert.Equal(predefines, Setup.PredefinesFilePath);
+                Assert.True(Directory.Exists(userData));
                 Assert.NotNull(Setup.Configuration);
                 Assert.Empty(Setup.LimitSetList);
                 Assert.Equal(Setup.UserDataFolderPath + "\\TestReport", Setup.TestReportFolderPath);
 
-                File.WriteAllText(Setup.PredefinesFilePath,
+                File.WriteAllText(predefines,
                     "<Predefines Version=\"7\">" +
                     "<LimitSet Model=\"PrilanoS\" HwVersion=\"12\" SwVersion=\"3.20\"><CurrentValueMax>100</CurrentValueMax></LimitSet>" +
                     "<LimitSet Model=\"PrilanoS\" HwVersion=\"12\" SwVersion=\"3.40\"><CurrentValueMax>120</CurrentValueMax><MinVoltageValueMin>-5</MinVoltageValueMin></LimitSet>" +
@@ -50,10 +55,13 @@ namespace Tests.TaldaLia
             }
             finally
             {
-                Environment.CurrentDirectory = previous;
-                Directory.Delete(workFolder, true);
-                if (!appDataExisted && Directory.Exists(Setup.ApplicationDataFolderPath))
-                    Directory.Delete(Setup.ApplicationDataFolderPath);
+                File.Delete(predefines);
+                if (savedPredefines != null)
+                    File.WriteAllBytes(predefines, savedPredefines);
+                if (!userDataExisted && Directory.Exists(userData))
+                    Directory.Delete(userData, true);
+                if (!appDataExisted && Directory.Exists(appData))
+                    Directory.Delete(appData, true);
             }
         }
 
