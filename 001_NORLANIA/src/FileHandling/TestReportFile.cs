@@ -186,6 +186,7 @@ namespace NORLANIA.FileHandling
             }
 
             string logo_filename = "zennebex_logo_report.png";
+            ReportFontResolver.Register();
 
             // The logo must sit in the program base path. XImage.FromFile throws if it is missing,
             // and then no PDF is written.
@@ -203,11 +204,11 @@ namespace NORLANIA.FileHandling
             XGraphics gfx = XGraphics.FromPdfPage(page);
             XTextFormatter tf = new XTextFormatter(gfx);
 
-            XFont fontH1 = new XFont(font_family, 20, XFontStyle.BoldItalic);
-            XFont fontH2 = new XFont(font_family, 16, XFontStyle.Regular);
-            XFont fontH3 = new XFont(font_family, 8, XFontStyle.Bold);
-            XFont fontText = new XFont(font_family, 8, XFontStyle.Regular);
-            XFont fontTextSmall = new XFont(font_family, 6.5, XFontStyle.Regular);
+            XFont fontH1 = new XFont(font_family, 20, XFontStyleEx.BoldItalic);
+            XFont fontH2 = new XFont(font_family, 16, XFontStyleEx.Regular);
+            XFont fontH3 = new XFont(font_family, 8, XFontStyleEx.Bold);
+            XFont fontText = new XFont(font_family, 8, XFontStyleEx.Regular);
+            XFont fontTextSmall = new XFont(font_family, 6.5, XFontStyleEx.Regular);
 
             double textWidth = page.Width - 80;
             XBrush blackBrush = XBrushes.Black;
@@ -562,7 +563,7 @@ namespace NORLANIA.FileHandling
             XRect rect1 = new XRect(40, page.Height - 15 - 20, (page.Width * 2 / 3), page.Height);
             XRect rect2 = new XRect(page.Width * 2 / 3, page.Height - 15 - 20, (page.Width * 1 / 3) - 30, page.Height);
 
-            XFont font_bold = new XFont(font_family, 14, XFontStyle.Bold);
+            XFont font_bold = new XFont(font_family, 14, XFontStyleEx.Bold);
 
             tf.DrawString(tmp_website, font_bold, XBrushes.Black, rect1, XStringFormats.TopLeft);
             // Right-aligned within the right third of the page, which ends 30 pt from the edge.

@@ -132,6 +132,7 @@ namespace NORLANIA.FileHandling
         public void to_pdf(string filepath) {
             var context = App.ServiceManager.RequestServiceOfType<ContextStore>();
             string logo_mini = "zennebex_logo_report.png";
+            ReportFontResolver.Register();
             string path_to_image = Path.Combine(context.program_base_path, logo_mini);
             string pdf_font = "Arial";
 
@@ -150,12 +151,12 @@ namespace NORLANIA.FileHandling
             XTextFormatter tf = new XTextFormatter(gfx);
 
             // Define fonts
-            XFont titleFont = new XFont(pdf_font, 20, XFontStyle.BoldItalic);
-            XFont titleFontBold = new XFont(pdf_font, 20, XFontStyle.Bold);
-            XFont productFont = new XFont(pdf_font, 16, XFontStyle.Regular);
-            XFont bodyFontBold = new XFont(pdf_font, 12, XFontStyle.Bold);
-            XFont bodyFont = new XFont(pdf_font, 9, XFontStyle.Regular);
-            XFont smallFont = new XFont(pdf_font, 8, XFontStyle.Regular);
+            XFont titleFont = new XFont(pdf_font, 20, XFontStyleEx.BoldItalic);
+            XFont titleFontBold = new XFont(pdf_font, 20, XFontStyleEx.Bold);
+            XFont productFont = new XFont(pdf_font, 16, XFontStyleEx.Regular);
+            XFont bodyFontBold = new XFont(pdf_font, 12, XFontStyleEx.Bold);
+            XFont bodyFont = new XFont(pdf_font, 9, XFontStyleEx.Regular);
+            XFont smallFont = new XFont(pdf_font, 8, XFontStyleEx.Regular);
             // The usable width between 40-point margins on both sides. On A4 that is about 515
             // points, so each of the three settings columns is about 172 points wide.
             double x_cross_width = page.Width - 80;
@@ -399,7 +400,7 @@ namespace NORLANIA.FileHandling
             string leftAlignString = "";
             string rightAlignString = "zennebex.com";
 
-            XFont tinyItalicFont = new XFont(pdf_font, 14, XFontStyle.Bold);
+            XFont tinyItalicFont = new XFont(pdf_font, 14, XFontStyleEx.Bold);
             // Footer text starts 35 points above the bottom edge. The left two thirds hold one
             // text and the right third, minus a 30-point margin, holds the other.
             XRect preFooterRect = new XRect(40, page.Height - 15 - 20, ((double)2 * page.Width / 3), page.Height);
