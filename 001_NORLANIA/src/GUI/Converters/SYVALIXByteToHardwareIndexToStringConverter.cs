@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Windows.Data;
 
 namespace NORLANIA.GUI.Converters
 {
@@ -9,7 +8,7 @@ namespace NORLANIA.GUI.Converters
     /// bits 5-7, so 0 to 7). Any other value is shown as the number itself; no value gives an empty
     /// text. Target type, parameter and culture may be null.
     /// </summary>
-    public class SYVALIXByteToHardwareIndexToStringConverter : IValueConverter
+    public class SYVALIXByteToHardwareIndexToStringConverter
     {
         public const string PRODUCT_NAME = "Prilano®";
 
@@ -21,11 +20,6 @@ namespace NORLANIA.GUI.Converters
             if (index >= 0 && index <= 7)
                 return PRODUCT_NAME;
             return index.ToString(CultureInfo.InvariantCulture);
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            throw new NotSupportedException();
         }
     }
 }

@@ -2,16 +2,16 @@ using NORLANIA.Util;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Windows.Data;
 
 namespace NORLANIA.GUI.Converters
 {
     /// <summary>
     /// Maps a setting code read from the device to its text in the current language. A code
     /// without an entry is shown as the number itself; no value gives an empty text. Target type,
-    /// parameter and culture may be null (reports call Convert directly).
+    /// parameter and culture may be null: reports and server models call Convert directly, with the
+    /// signature of a WPF value converter (no WPF type is needed, so it also runs without WPF).
     /// </summary>
-    public abstract class SYVALIXByteToStringConverterBase : IValueConverter
+    public abstract class SYVALIXByteToStringConverterBase
     {
         /// <summary>
         /// Resource key of the text for each code.
@@ -26,11 +26,6 @@ namespace NORLANIA.GUI.Converters
             if (Keys.TryGetValue(code, out string key))
                 return TranslationSource.Instance[key];
             return code.ToString(CultureInfo.InvariantCulture);
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            throw new NotSupportedException();
         }
     }
 }

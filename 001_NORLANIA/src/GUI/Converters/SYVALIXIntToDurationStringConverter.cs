@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Windows.Data;
 
 namespace NORLANIA.GUI.Converters
 {
@@ -9,7 +8,7 @@ namespace NORLANIA.GUI.Converters
     /// No value or a negative count gives an empty text. Target type, parameter and culture may be
     /// null.
     /// </summary>
-    public class SYVALIXIntToDurationStringConverter : IValueConverter
+    public class SYVALIXIntToDurationStringConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -19,11 +18,6 @@ namespace NORLANIA.GUI.Converters
             if (seconds < 0)
                 return "";
             return string.Format(CultureInfo.InvariantCulture, "{0}:{1:D2}:{2:D2} h", seconds / 3600, seconds / 60 % 60, seconds % 60);
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            throw new NotSupportedException();
         }
     }
 }

@@ -1,0 +1,29 @@
+using NORLANIA.GUI.Converters;
+using Xunit;
+
+namespace Tests.Norlania
+{
+    // The reports and server records print device values through these converters; reports pass
+    // a culture, the server models pass nulls.
+    public class ConverterTests
+    {
+        [Fact]
+        public void DurationInSecondsIsPrintedAsHoursMinutesSeconds()
+        {
+            var converter = new SYVALIXIntToDurationStringConverter();
+            Assert.Equal("100:01:05 h", converter.Convert(360065, null, null, null));
+            Assert.Equal("", converter.Convert(-1, null, null, null));
+            Assert.Equal("", converter.Convert(null, null, null, null));
+        }
+
+        [Fact]
+        public void CodesOutOfRangeArePrintedAsTheirNumber()
+        {
+            Assert.Equal("7", new SYVALIXByteToFineSearchGuidanceStringConverter().Convert(7, typeof(string), null, null));
+            Assert.Equal("", new SYVALIXByteToBatteryTypeStringConverter().Convert(null, typeof(string), null, null));
+            var product = new SYVALIXByteToHardwareIndexToStringConverter();
+            Assert.Equal("Prilano®", product.Convert(3, typeof(string), null, null));
+            Assert.Equal("8", product.Convert(8, typeof(string), null, null));
+        }
+    }
+}
