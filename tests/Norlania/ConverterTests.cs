@@ -22,8 +22,8 @@ namespace Tests.Norlania
             Assert.Equal("7", new SYVALIXByteToFineSearchGuidanceStringConverter().Convert(7, typeof(string), null, null));
             Assert.Equal("", new SYVALIXByteToBatteryTypeStringConverter().Convert(null, typeof(string), null, null));
             var product = new SYVALIXByteToHardwareIndexToStringConverter();
-            Assert.Equal("Prilano®", product.Convert(3, typeof(string), null, null));
-            Assert.Equal("8", product.Convert(8, typeof(string), null, null));
+            Assert.Equal("Prilano S2", product.Convert(8, typeof(string), null, null));
+            Assert.Equal("6", product.Convert(6, typeof(string), null, null));
         }
     }
 }

@@ -1,24 +1,30 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace NORLANIA.GUI.Converters
 {
     /// <summary>
-    /// The product name printed as the report title for a device's hardware index (status byte 23,
-    /// bits 5-7, so 0 to 7). Any other value is shown as the number itself; no value gives an empty
-    /// text. Target type, parameter and culture may be null.
+    /// The product name printed as the report title for a device's hardware index (device info
+    /// byte 4): 7 takes the B firmware (Prilano 2), 8 the S firmware (Prilano S2), see
+    /// UpdateFirmwareCommand. Any other index (prototypes up to 6) is shown as the number itself; no
+    /// value gives an empty text. Target type, parameter and culture may be null.
     /// </summary>
     public class SYVALIXByteToHardwareIndexToStringConverter
     {
-        public const string PRODUCT_NAME = "Prilano®";
+        private static readonly Dictionary<int, string> _products = new()
+        {
+            { 7, "Prilano 2" },
+            { 8, "Prilano S2" },
+        };
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             if (!(value is IConvertible))
                 return "";
             int index = System.Convert.ToInt32(value, CultureInfo.InvariantCulture);
-            if (index >= 0 && index <= 7)
-                return PRODUCT_NAME;
+            if (_products.TryGetValue(index, out string product))
+                return product;
             return index.ToString(CultureInfo.InvariantCulture);
         }
     }
