@@ -18,7 +18,7 @@ namespace NORLANIA.FileHandling
         /// <summary>
         /// The mean rounded to the nearest whole number, 0 while no value is counted.
         /// </summary>
-        public int ValueInt => Counter == 0 ? 0 : (int)System.Math.Round((double)_sum / Counter);
+        public int ValueInt => Counter == 0 ? 0 : (int)System.Math.Round((double)_sum / Counter, System.MidpointRounding.AwayFromZero);
 
         public Average(int skip)
         {
