@@ -17,6 +17,16 @@ namespace Tests.Norlania
         }
 
         [Fact]
+        public void SettingCodesArePrintedInTheResourceTexts()
+        {
+            Assert.Equal("Digital", new SYVALIXByteToAudioGuidanceStringConverter().Convert(1, typeof(string), null, null));
+            Assert.Equal("Guided Pro", new SYVALIXByteToFineSearchGuidanceStringConverter().Convert(4, typeof(string), null, null));
+            Assert.Equal("4 minutes", new SYVALIXByteToAutoRevertSearchToSendTimeoutStringConverter().Convert(1, typeof(string), null, null));
+            Assert.Equal("Snowmobile, 5 m", new SYVALIXByteToGroupCheckDistanceStringConverter().Convert(1, typeof(string), null, null));
+            Assert.Equal("Alkaline", new SYVALIXByteToBatteryTypeStringConverter().Convert(0, typeof(string), null, null));
+        }
+
+        [Fact]
         public void CodesOutOfRangeArePrintedAsTheirNumber()
         {
             Assert.Equal("7", new SYVALIXByteToFineSearchGuidanceStringConverter().Convert(7, typeof(string), null, null));
