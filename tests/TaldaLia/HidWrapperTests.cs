@@ -1,0 +1,18 @@
+using TaldaLia.HID;
+using Xunit;
+
+namespace Tests.TaldaLia
+{
+    public class HidWrapperTests
+    {
+        [Fact]
+        public void WithoutDongleOrTesterAttachedNeitherLinkConnects()
+        {
+            HidWrapper hid = HidWrapper.Instance();
+            Assert.False(hid.Connect());
+            Assert.False(hid.ConnectTester());
+            Assert.False(hid.DeviceConnected);
+            Assert.False(hid.HidDriverInstanceTester.DeviceConnected);
+        }
+    }
+}
