@@ -3,6 +3,8 @@ using Xunit;
 
 namespace Tests.TaldaLia
 {
+    // Shares the HID driver singletons with the fake link of CommandTests.
+    [Collection("HID link")]
     public class HidWrapperTests
     {
         [Fact]
