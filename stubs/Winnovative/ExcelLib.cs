@@ -204,15 +204,16 @@ namespace Winnovative.ExcelLib
             this.workbook = workbook;
         }
 
+        /// <summary>The name is not kept: the styles of an .xls written here are unnamed cell styles.</summary>
         public ExcelCellStyle AddStyle(string name)
         {
-            var style = new ExcelCellStyle(workbook, workbook.Book.GetCellStyleAt(0));
-            ((HSSFCellStyle)style.CellStyle).UserStyleName = name;
-            return style;
+            return new ExcelCellStyle(workbook, null);
         }
     }
 
-    /// <summary>A cell style of the workbook with a font of its own.</summary>
+    /// <summary>
+    /// A cell style of the workbook with a font of its own, copied from a cell's style (from) or new.
+    /// </summary>
     public class ExcelCellStyle
     {
         internal readonly ICellStyle CellStyle;
@@ -220,8 +221,9 @@ namespace Winnovative.ExcelLib
         internal ExcelCellStyle(ExcelWorkbook workbook, ICellStyle from)
         {
             CellStyle = workbook.Book.CreateCellStyle();
-            CellStyle.CloneStyleFrom(from);
-            IFont fromFont = from.GetFont(workbook.Book);
+            if (from != null)
+                CellStyle.CloneStyleFrom(from);
+            IFont fromFont = (from ?? CellStyle).GetFont(workbook.Book);
             IFont font = workbook.Book.CreateFont();
             font.FontName = fromFont.FontName;
             font.FontHeightInPoints = fromFont.FontHeightInPoints;
