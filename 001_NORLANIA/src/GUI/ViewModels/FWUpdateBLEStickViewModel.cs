@@ -1,6 +1,5 @@
 using NORLANIA.HID.Commands;
 using NORLANIA.HID;
-using tester_updater;
 using NORLANIA.GUI.Commands;
 
 namespace NORLANIA.GUI.ViewModels
