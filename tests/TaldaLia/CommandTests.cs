@@ -11,6 +11,7 @@ namespace Tests.TaldaLia
 {
     // Commands through the protocol classes: the frame a command puts on the link, the reply a
     // device sends parsed into what the task reads, error replies, and no reply.
+    [Collection("TaldaLia link")]
     public class CommandTests
     {
         private const uint Beacon = 0x4D200001;

@@ -3,6 +3,7 @@ using Xunit;
 
 namespace Tests.TaldaLia
 {
+    [Collection("TaldaLia link")]
     public class HidWrapperTests
     {
         [Fact]
