@@ -3,7 +3,8 @@ using Xunit;
 
 namespace Tests.TaldaLia
 {
-    [Collection("TaldaLia link")]
+    // Shares the HID driver singletons with the fake link of CommandTests.
+    [Collection("HID link")]
     public class HidWrapperTests
     {
         [Fact]

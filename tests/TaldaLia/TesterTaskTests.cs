@@ -17,7 +17,7 @@ namespace Tests.TaldaLia
 {
     // The tester's jobs: the firmware update that 001 starts, and a function test part measured by
     // the tester.
-    [Collection("TaldaLia link")]
+    [Collection("HID link")]
     public class TesterTaskTests
     {
         // With no tester on the bus the update reports failure, once, also to a finish assigned
