@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
+using HID_Driver_dot_NET;
 using TaldaLia;
 using TaldaLia.Device;
 using TaldaLia.Predefines;
@@ -21,7 +22,7 @@ namespace Tests.TaldaLia
     public class TesterTaskTests
     {
         // With no tester on the bus the update reports failure, once, also to a finish assigned
-        // after start_update has returned.
+        // after start_update has returned; close releases the tester link.
         [Fact]
         public void TesterUpdateWithoutTesterFinishesOnceWithFailure()
         {
@@ -32,9 +33,12 @@ namespace Tests.TaldaLia
             service.start_update();
             service.finish = ok => { success = ok; Interlocked.Increment(ref calls); done.Set(); };
             Assert.True(done.Wait(TimeSpan.FromSeconds(60)));
-            service.close();
-            // MeltafenControl closes the HID handles 100 ms after it is disposed.
-            Thread.Sleep(1000);
+            using (new FakeLink())
+            {
+                // close lets go of the tester's HID handle (MeltafenControl closes it shortly after).
+                service.close();
+                Assert.True(SpinWait.SpinUntil(() => !HIDDriver.InstanceTester().DeviceConnected, 10000));
+            }
             Assert.False(success);
             Assert.Equal(1, calls);
         }
