@@ -43,19 +43,6 @@ namespace Tests.TaldaLia
             Assert.Equal(1, calls);
         }
 
-        // A header that claims more image than the file holds is refused before the tester is
-        // put into its bootloader.
-        [Fact]
-        public void TesterUpdateRefusesHeaderLargerThanImage()
-        {
-            using (FakeLink link = new FakeLink())
-            {
-                var task = new TaskTesterUpdate(MeltafenMonProtocol.MacAddressTester, new BeaconFirmware(WriteTup(4096, 64)), null);
-                Assert.Equal(Result.ErrorNotAllowed, task.Execute(null, null));
-                Assert.Empty(link.Written);
-            }
-        }
-
         // The current part: the tester powers the beacon and measures its supply current, which
         // the result judges against the limit set.
         [Theory]

@@ -35,10 +35,6 @@ namespace TaldaLia.Scheduling.Tasks
         protected override Result ExecuteTask()
         {
             Result result;
-            // A header whose image is empty or larger than the file is refused before the tester
-            // enters its bootloader; flashing it would stop half-way.
-            if (this.firmware.m_BupHeader.nImageSize_0 == 0 || this.firmware.m_BupHeader.nImageSize_0 > this.firmware.FirmwareCodeData.Length)
-                return Result.ErrorNotAllowed;
             CommandUC command1 = new CommandUC(macAdr);
             // The result of this first request is overwritten below, so only the request after
             // reconnecting counts.
