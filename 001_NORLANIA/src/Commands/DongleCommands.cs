@@ -87,4 +87,27 @@ namespace NORLANIA.Commands
             result_callback?.Invoke(version);
         }
     }
+
+    class DongleResetCommand : ProtocolCommandBase
+    {
+        private static readonly byte[] commandArray = new byte[] { (byte)Protocol.SYVALIX_DONGLE_CMD.BLE_RESET, 0x00 };
+
+        public override void Execute()
+        {
+            IProtocol protocol = ProtocolDongle.Instance;
+
+            // A reply only counts when byte 0 echoes the command byte and byte 1 is 0x01.
+            protocol.SetPulseRule((byte[] received) =>
+            {
+                return (received[0] == commandArray[0] && received[1] == 0x01);
+            });
+            if (!protocol.Send(Protocol.USB_PROTOCOL.PROTOCOL_DONGLE, commandArray, (Byte)commandArray.Length))
+            {
+                protocol.ResetPulseRule();
+                Console.WriteLine("Command could not be send. - " + ToString());
+                return;
+            }
+            protocol.WaitForReceive();
+        }
+    }
 }

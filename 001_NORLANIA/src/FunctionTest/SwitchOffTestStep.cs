@@ -37,7 +37,7 @@ namespace NORLANIA.FunctionTest
             // is enabled.
             if(_testStepStore.ActiveTestedPrilano.Family == 1)
             {
-                await SYVALIXCommandHandler.Instance.Enqueue(new CommandGroup(Priority.SYSTEM).Add(new DisconnectBeaconCommand()));
+                await SYVALIXCommandHandler.Instance.Enqueue(new CommandGroup().Add(new DisconnectBeaconCommand()));
             }
             
 
@@ -58,7 +58,7 @@ namespace NORLANIA.FunctionTest
                 // State.
                 while (_testStepStore.ActiveTestStep is SwitchOffTestStep)
                 {
-                    await SYVALIXCommandHandler.Instance.Enqueue(new CommandGroup(Priority.SYSTEM).Add(new SwitchOffCommand(this)));
+                    await SYVALIXCommandHandler.Instance.Enqueue(new CommandGroup().Add(new SwitchOffCommand(this)));
 
                     // Nothing in this class sets the flag; SwitchOffCommand receives this step
                     // instance.
@@ -86,7 +86,7 @@ namespace NORLANIA.FunctionTest
         public override void Deactivate()
         {
             // Not awaited, so base.Deactivate runs before the scanning disable has been sent.
-            SYVALIXCommandHandler.Instance.Enqueue(new CommandGroup(Priority.SYSTEM).Add(new NORLANIA.Commands.ScanningDisableCommand()).Retrys(3));
+            SYVALIXCommandHandler.Instance.Enqueue(new CommandGroup().Add(new NORLANIA.Commands.ScanningDisableCommand()).Retrys(3));
 
             base.Deactivate();
         }

@@ -1,4 +1,3 @@
-using NORLANIA.Views;
 using System.Threading;
 using System.Windows;
 

@@ -1,6 +1,5 @@
 using NORLANIA.HID.Driver;
 using System;
-using NORLANIA.HID.Queue;
 
 namespace NORLANIA.HID
 {

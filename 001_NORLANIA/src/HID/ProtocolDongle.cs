@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using NORLANIA.HID.Driver;
-using NORLANIA.HID.Listener;
-using NORLANIA.HID.Queue;
 using NORLANIA.Models;
 using NORLANIA.Stores;
 

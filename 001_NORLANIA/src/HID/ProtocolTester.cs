@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using NORLANIA.HID.Driver;
-using NORLANIA.HID.Listener;
-using NORLANIA.HID.Queue;
 using NORLANIA.Models;
 using NORLANIA.Stores;
 

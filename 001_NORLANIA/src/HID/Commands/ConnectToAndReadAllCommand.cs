@@ -1,5 +1,3 @@
-using SYVALIX.Business.Convert;
-using SYVALIX.HID;
 using NORLANIA.Models;
 using NORLANIA.Server;
 using NORLANIA.Stores;

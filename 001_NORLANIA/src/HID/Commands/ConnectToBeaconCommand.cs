@@ -1,8 +1,6 @@
-using SYVALIX.HID;
 using System;
 using System.Linq;
 using System.Threading;
-using HIDMaster;
 using NORLANIA.Commands;
 using NORLANIA.Models;
 

@@ -3,7 +3,6 @@ using NORLANIA.Util;
 using System;
 
 using NORLANIA.HID.Commands;
-using Protocol;
 using NORLANIA.Stores;
 using NORLANIA.FileHandling;
 using Newtonsoft.Json.Linq;

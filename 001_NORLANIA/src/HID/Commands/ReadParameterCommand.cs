@@ -1,7 +1,7 @@
 using NORLANIA.Util;
 using System;
 using System.Linq;
-using Protocol;
+using static NORLANIA.HID.Protocol;
 using NORLANIA.Models;
 
 namespace NORLANIA.HID.Commands

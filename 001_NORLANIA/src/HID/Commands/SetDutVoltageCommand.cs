@@ -1,7 +1,6 @@
 using NORLANIA.Util;
 using System;
 using System.Linq;
-using Protocol;
 
 namespace NORLANIA.HID.Commands
 {

@@ -1,6 +1,6 @@
 using NORLANIA.Util;
 using System;
-using Protocol;
+using static NORLANIA.HID.Protocol;
 
 namespace NORLANIA.HID.Commands
 {

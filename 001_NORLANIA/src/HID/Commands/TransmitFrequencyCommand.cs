@@ -75,7 +75,7 @@ namespace NORLANIA.HID.Commands
             // any other value.
             if (average.Counter == 0)
             {
-                _transmitFrequencyTestStep.TransmitFrequency457 = 0L;
+                _transmitFrequencyTestStep.TransmitFrequency457 = 0;
             }
             else
             {

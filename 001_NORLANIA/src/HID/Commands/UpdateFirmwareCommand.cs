@@ -2,7 +2,6 @@ using NORLANIA.FileHandling;
 using NORLANIA.license;
 using NORLANIA.Models;
 using NORLANIA.Server;
-using NORLANIA.Services;
 using NORLANIA.Stores;
 using NORLANIA.Util;
 using Newtonsoft.Json.Linq;

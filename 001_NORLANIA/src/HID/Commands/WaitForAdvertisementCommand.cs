@@ -3,7 +3,6 @@ using System.Linq;
 using NORLANIA.Commands;
 using NORLANIA.HID.Commands;
 using NORLANIA.Util;
-using Protocol;
 
 
 namespace NORLANIA.HID.Commands

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
-using Protocol;
+using static NORLANIA.HID.Protocol;
 using System.Threading;
 using NORLANIA.Models;
 

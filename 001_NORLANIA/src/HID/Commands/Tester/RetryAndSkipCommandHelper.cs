@@ -13,7 +13,7 @@ namespace NORLANIA.HID.Commands.Tester
 		private readonly int _retrys;
 		private readonly Action _callbac;
 
-		public RetryAndSkipCommandHelper(ProtocolCommandBase command, TestStep teststep, int retrys, Action callback = null)
+		public RetryAndSkipCommandHelper(ProtocolCommandBase command, TestStep teststep, int retrys = 3, Action callback = null)
 		{
 			this._command = command;
 			this._teststep = teststep;

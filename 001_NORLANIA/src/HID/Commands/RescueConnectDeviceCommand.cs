@@ -8,11 +8,11 @@ using System.Text;
 
 namespace NORLANIA.HID.Commands
 {
-    public class RescueAddDeviceCommand : ProtocolCommandBase
+    public class RescueConnectDeviceCommand : ProtocolCommandBase
     {
         NORLANIA.Models.Prilano2 _prilano { get; }
 
-        public RescueAddDeviceCommand(Prilano2 prilano) : base()
+        public RescueConnectDeviceCommand(Prilano2 prilano) : base()
         {
             _prilano = prilano;
         }
@@ -47,7 +47,7 @@ namespace NORLANIA.HID.Commands
             _prilano.BatteryLevel = data[34];
 
             _prilano.MaintenanceMode = true;
-            Prilano2Store.Instance.Update();
+            App.ServiceManager.RequestServiceOfType<Prilano2Store>().Update();
 
             // search is initiated from gui, after scan is enabled again, we need to stop the search again!
             SYVALIXCommandHandler.connection_state.is_scanning = false;
