@@ -77,7 +77,7 @@ namespace NORLANIA.FileHandling
         public void load_settings()
         {
 
-            _settings = Settings.load_or_create(this);
+            _settings = App.ServiceManager.RequestServiceOfType<Stores.ContextStore>().Settings;
         }
 
     }

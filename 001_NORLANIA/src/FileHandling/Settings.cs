@@ -62,6 +62,7 @@ namespace NORLANIA.FileHandling {
         }
         public string software_version { get; set; } = "";
         public bool server_active { get; set; } = true;
+        public string server_url { get; set; } = "https://maintenance-portal.example/";
         public bool automatic_update_check_active { get; set; } = true;
         public string language_code { get; set; } = "en";
         public string license_uuid { get; set; } = "";

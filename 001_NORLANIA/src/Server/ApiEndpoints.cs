@@ -2,11 +2,11 @@ namespace NORLANIA.Server
 {
     /// <summary>
     /// Every address is rebuilt from BaseUrl on each read. Changing BaseUrl moves all API calls and
-    /// the update file paths together.
+    /// the update file paths together. ContextStore.load_settings sets it from the settings' server_url.
     /// </summary>
     public static class ApiEndpoints
     {
-        public static string BaseUrl => "https://maintenance-portal.example/";
+        public static string BaseUrl { get; set; }
 
         public static string Session => BaseUrl + "/api/v1/session";
         public static string FetchTestReport => BaseUrl + "/api/v1/fetch_test_report";

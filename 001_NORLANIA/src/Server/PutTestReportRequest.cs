@@ -33,7 +33,7 @@ namespace NORLANIA.Server
             var jsonConfigs = new JObject();
 
             // only for authenticated the session is present
-            if (NORLANIALicenseManager.Instance.ActiveLicense.Level >= License.ORGANIZATION)
+            if (NORLANIALicenseManager.Instance.ActiveLicense.Level >= LicenceLevel.Organization)
             {
                 jsonConfigs.Add("session", _session);
             }

@@ -42,7 +42,7 @@ namespace NORLANIA.Server
         {
             get
             {
-                if (!Context.Instance.Settings.server_active) { return "cloud_off"; }
+                if (!App.ServiceManager.RequestServiceOfType<Stores.ContextStore>().Settings.server_active) { return "cloud_off"; }
                 // Shows busy while a command runs or any are still waiting.
                 if (_executing || _queue.Count > 0) { return "cloud"; }
                 return "cloud_done";
@@ -54,7 +54,7 @@ namespace NORLANIA.Server
         /// </summary>
         public void apply()
         {
-            Settings settings = Context.Instance.Settings;
+            Settings settings = App.ServiceManager.RequestServiceOfType<Stores.ContextStore>().Settings;
             _handler = new ServerMockup();
             change_event?.Invoke();
         }

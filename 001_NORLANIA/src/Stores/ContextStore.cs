@@ -57,6 +57,7 @@ namespace NORLANIA.Stores
         public void load_settings()
         {
             _settings = Settings.load_or_create(this);
+            Server.ApiEndpoints.BaseUrl = _settings.server_url;
             CheckAndOverrideInvalidSettingsData();
         }
 

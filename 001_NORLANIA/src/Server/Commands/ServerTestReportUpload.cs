@@ -42,7 +42,7 @@ namespace NORLANIA.Server.Commands
         {
             if (is_test_report)
             {
-                ServerManager.Instance.Handler.upload_update_report(report);
+                ServerManager.Instance.Handler.upload_test_report(report);
             }
             else
             {
