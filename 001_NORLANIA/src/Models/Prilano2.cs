@@ -8,7 +8,7 @@ namespace NORLANIA.Models
     /// and Status fields named in their comments and raise PropertyChanged only on a change.
     /// MaintenanceMode, Activity, SyncProblem, Downloading and Restarting only drive StatusIcon.
     /// </summary>
-    public class Prilano2 : INotifyPropertyChanged
+    public partial class Prilano2 : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler? PropertyChanged;
         /// <summary>
