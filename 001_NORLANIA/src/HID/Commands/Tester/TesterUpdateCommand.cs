@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Management;
-using SYVALIX.HID;
 using NORLANIA.Stores;
 
 namespace NORLANIA.HID.Commands.Tester
