@@ -319,11 +319,11 @@ namespace NORLANIA.GUI.ViewModels
                         // both the licence manager and the stored settings.
                         if (NORLANIALicenseManager.Instance.ActiveLicense.Level >= NORLANIA.license.LicenceLevel.Developer)
                         {
-                            response = await new PutTestReportRequest(fileContents, UtcDateTime.NowUnixMilliseconds()).SendAsync(isDeveloper: true);
+                            response = await new PutTestReportRequest(fileContents, UtcDateTime.NowUnixMilliseconds()).SendAsync(true);
                         }
                         else
                         {
-                            response = await new PutTestReportRequest(fileContents, UtcDateTime.NowUnixMilliseconds()).SendAsync(isDeveloper: false);
+                            response = await new PutTestReportRequest(fileContents, UtcDateTime.NowUnixMilliseconds()).SendAsync(false);
                         }
 
                         // Only HTTP 200 counts as accepted. Any other status is thrown so that it
@@ -399,11 +399,11 @@ namespace NORLANIA.GUI.ViewModels
                         EmptyResponse response = new EmptyResponse();
                         if (NORLANIALicenseManager.Instance.ActiveLicense.Level >= NORLANIA.license.LicenceLevel.Developer)
                         {
-                            response = await new PutUpdateReportRequest(fileContents, UtcDateTime.NowUnixMilliseconds()).SendAsync(isDeveloper: true);
+                            response = await new PutUpdateReportRequest(fileContents, UtcDateTime.NowUnixMilliseconds()).SendAsync(true);
                         }
                         else
                         {
-                            response = await new PutUpdateReportRequest(fileContents, UtcDateTime.NowUnixMilliseconds()).SendAsync(isDeveloper: false);
+                            response = await new PutUpdateReportRequest(fileContents, UtcDateTime.NowUnixMilliseconds()).SendAsync(false);
                         }
 
                         if (response.StatusCode == HttpStatusCode.OK)
