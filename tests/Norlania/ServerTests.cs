@@ -3,9 +3,9 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NORLANIA.Server;
 using NORLANIA.Update;
@@ -13,12 +13,13 @@ using Xunit;
 
 namespace Tests.Norlania
 {
-    // 001's server job against the stand-in started here: addresses from ApiEndpoints with BaseUrl as
-    // the settings set it, the bodies that the request classes build, and the replies parsed into the
-    // response classes as their HandleResponse does (the request classes wait for App to compile).
+    // 001's server and software-update jobs against the stand-in started here, BaseUrl set as the
+    // settings set it. SendAsync and SessionRequest's body need App, so each request is sent with its
+    // own Url, Method, CreateContent and HandleResponse, and the session is stored as RefreshSessionAsync does.
     public class ServerTests : IDisposable
     {
         private const string Serial = "1234567890";
+        private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
         private static readonly HttpClient Client = new HttpClient();
         private readonly string _updateFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         private readonly MaintenanceServer.Server _server;
@@ -41,44 +42,48 @@ namespace Tests.Norlania
             Directory.Delete(_updateFolder, true);
         }
 
-        private static async Task<T> Post<T>(string url, JObject body) where T : ResponseBase, new()
+        private static async Task<T> Send<T>(HttpRequestBase<T> request, HttpContent content = null)
         {
-            var response = await Client.PostAsync(url, new StringContent(body.ToString(), Encoding.UTF8, "application/json"));
-            T result = typeof(T) == typeof(EmptyResponse) ? new T() : JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
-            result.StatusCode = response.StatusCode;
-            return result;
+            Type type = typeof(HttpRequestBase<T>);
+            var message = new HttpRequestMessage((HttpMethod)type.GetProperty("Method", Hidden).GetValue(request), (string)type.GetProperty("Url", Hidden).GetValue(request))
+            {
+                Content = content ?? (HttpContent)type.GetMethod("CreateContent", Hidden).Invoke(request, null)
+            };
+            HttpResponseMessage response = await Client.SendAsync(message);
+            return (T)type.GetMethod("HandleResponse", Hidden).Invoke(request, new object[] { response, await response.Content.ReadAsStringAsync() });
         }
 
-        private static async Task<string> OpenSession()
+        private static async Task OpenSession(string token = null)
         {
-            var response = await Post<SessionResponse>(ApiEndpoints.Session, new JObject { { "license", "<License><Level>Service</Level></License>" } });
-            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            Assert.True(response.ValidUntilUnixMs > DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
-            return response.SessionId;
+            // The body SessionRequest builds from the user's single .lic file.
+            var licence = new JObject { { "license", "<License><Level>Service</Level></License>" } };
+            SessionResponse session = await Send(new SessionRequest(), new StringContent(licence.ToString(), Encoding.UTF8, "application/json"));
+            Assert.Equal(HttpStatusCode.OK, session.StatusCode);
+            Assert.True(session.ValidUntilUnixMs > DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+            typeof(SessionManager).GetField("_sessionToken", Hidden).SetValue(null, token ?? session.SessionId);
         }
-
-        private static Task<DeviceHistoryResponse> History(string session) =>
-            Post<DeviceHistoryResponse>(ApiEndpoints.DeviceHistory, new JObject { { "session", session }, { "serialnumber", Serial } });
 
         [Fact]
         public async Task SessionThenTwoRecordsGiveADeviceHistoryWithTwoEntries()
         {
-            string session = await OpenSession();
-            await Post<EmptyResponse>(ApiEndpoints.AlterDeviceMaintenanceRecord, new JObject { { "session", session }, { "serialnumber", Serial }, { "warranty_date", 1704067200000 }, { "comment", "first" } });
-            await Post<EmptyResponse>(ApiEndpoints.AlterDeviceMaintenanceRecord, new JObject { { "session", session }, { "serialnumber", Serial }, { "next_service_date", 1800000000000 }, { "comment", null } });
+            await OpenSession();
+            Assert.Equal(HttpStatusCode.OK, (await Send(new AlterRecordRequest(Serial, warranty_date: 1704067200000, comment: "first"))).StatusCode);
+            await Send(new AlterRecordRequest(Serial, next_service_date: 1800000000000));
 
-            DeviceHistoryResponse history = await History(session);
+            DeviceHistoryResponse history = await Send(new DeviceHistoryRequest(Serial));
             Assert.Equal(HttpStatusCode.OK, history.StatusCode);
             Assert.Equal(Serial, history.Serialnumber);
             Assert.Equal(2, history.History.Count);
             Assert.Equal("first", history.History[0].Comment);
+            Assert.Null(history.History[1].WarrantyDate);
             Assert.Equal(200u, history.History[1].License);
             Assert.Equal(1704067200000, history.Metadata.WarrantyDate);
             Assert.Equal(1800000000000, history.Metadata.NextServiceDate);
             Assert.Null(history.Metadata.LastServiceDate);
             Assert.Empty(history.Test);
 
-            var info = await Post<DeviceInformationResponse>(ApiEndpoints.DeviceInformation, new JObject { { "serialnumber", Serial } });
+            // At licence level None the device information goes without a session.
+            DeviceInformationResponse info = await Send(new DeviceInformationRequest(Serial));
             Assert.Equal(1704067200000, info.WarrantyDate);
         }
 
@@ -86,52 +91,60 @@ namespace Tests.Norlania
         public async Task UploadedTestReportIsListedAndFetchedWhole()
         {
             var report = JObject.Parse("{'Serial':'" + Serial + "','Prilano':{'FirmwareVersionWithSVN':{'Major':4,'Minor':20,'Svnref':0}},'TestSteps':{'OverallState':20}}");
-            var put = await Post<EmptyResponse>(ApiEndpoints.PutTestReport, new JObject { { "report", report }, { "date", 1700000000000 } });
-            Assert.Equal(HttpStatusCode.OK, put.StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await Send(new PutTestReportRequest(report, 1700000000000))).StatusCode);
 
-            string session = await OpenSession();
-            HistoryTestListItem item = Assert.Single((await History(session)).Test);
+            await OpenSession();
+            HistoryTestListItem item = Assert.Single((await Send(new DeviceHistoryRequest(Serial))).Test);
             Assert.Equal(20u, item.Result);
             Assert.Equal("v4.20", item.Version);
             Assert.Equal(1700000000000, item.Date);
 
-            var fetched = await Post<FetchTestReportResponse>(ApiEndpoints.FetchTestReport, new JObject { { "session", session }, { "uuid", item.UUID } });
+            FetchTestReportResponse fetched = await Send(new FetchTestReportRequest(item.UUID));
             Assert.Equal("20", fetched.Result);
             Assert.Equal(Serial, (string)fetched.Report["Serial"]);
-            var wrongKind = await Post<FetchUpdateReportResponse>(ApiEndpoints.FetchUpdateReport, new JObject { { "session", session }, { "uuid", item.UUID } });
-            Assert.Equal(HttpStatusCode.NotFound, wrongKind.StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, (await Send(new FetchUpdateReportRequest(item.UUID))).StatusCode);
         }
 
         [Fact]
         public async Task DeletedRecordIsGoneAndUnknownDeviceOrBadSessionAreRefused()
         {
-            string session = await OpenSession();
-            Assert.Null((await History(session)).Serialnumber);
-            await Post<EmptyResponse>(ApiEndpoints.AlterDeviceMaintenanceRecord, new JObject { { "session", session }, { "serialnumber", Serial }, { "comment", "to go" } });
-            Assert.Equal(HttpStatusCode.Unauthorized, (await History("not-a-session")).StatusCode);
+            await OpenSession();
+            // MaintenanceHistoryStore takes a reply without serial number for an unknown device.
+            Assert.Null((await Send(new DeviceHistoryRequest(Serial))).Serialnumber);
+            await Send(new AlterRecordRequest(Serial, comment: "to go"));
+            string uuid = (await Send(new DeviceHistoryRequest(Serial))).History[0].UUID;
 
-            var delete = new JObject { { "session", session }, { "type", RecordType.history.ToString() }, { "serialnumber", Serial }, { "uuid", (await History(session)).History[0].UUID } };
-            Assert.Equal(HttpStatusCode.OK, (await Post<EmptyResponse>(ApiEndpoints.DeleteDeviceMaintenanceRecord, delete)).StatusCode);
-            Assert.Equal(HttpStatusCode.NotFound, (await Post<EmptyResponse>(ApiEndpoints.DeleteDeviceMaintenanceRecord, delete)).StatusCode);
-            Assert.Empty((await History(session)).History);
+            var delete = new DeleteRecordRequest(RecordType.history.ToString(), Serial, uuid);
+            Assert.Equal(HttpStatusCode.OK, (await Send(delete)).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, (await Send(delete)).StatusCode);
+            Assert.Empty((await Send(new DeviceHistoryRequest(Serial))).History);
+
+            await OpenSession("not-a-session");
+            Assert.Equal(HttpStatusCode.Unauthorized, (await Send(new DeviceHistoryRequest(Serial))).StatusCode);
         }
 
         [Fact]
-        public async Task ReleasesFileAndSetupAreFetchedFromTheUpdateFolder()
+        public async Task UpdateIsOfferedOnlyForANewerReleaseAndItsSetupDownloads()
         {
-            File.WriteAllText(Path.Combine(_updateFolder, "releases.json"),
-                "{'channels':{'stable':['1.0.0','1.1.0']},'releases':{'1.1.0':{'file_normal':'setup.exe','mandatory':true,'changelog':['a']}}}");
+            File.WriteAllText(Path.Combine(_updateFolder, "releases.json"), "{'channels':{'stable':['1.0.0','1.1.0','2.0.0'],'internal':['2.0.0']},"
+                + "'releases':{'1.1.0':{'breaking':true,'changelog':['b']},'2.0.0':{'file_normal':'setup.exe','mandatory':true,'changelog':['c']}}}");
             File.WriteAllBytes(Path.Combine(_updateFolder, "setup.exe"), new byte[] { 1, 2, 3 });
-            var service = new UpdaterServices();
 
-            UpdateInfo info = await service.GetJsonAsync<UpdateInfo>(ApiEndpoints.ReleasesFilePath);
-            Assert.Equal(new[] { "1.0.0", "1.1.0" }, info.Channels.Stable);
-            Assert.True(info.Releases["1.1.0"].Mandatory);
+            Assert.True(await UpdateChecker.CheckForUpdate("1.5.0"));
+            Assert.Equal(new Version(2, 0, 0), UpdateChecker.ServerVersion);
+            Assert.True(UpdateChecker.Mandatory);
+            Assert.False(await UpdateChecker.CheckForUpdate("2.0.0"));
+            Assert.False(await UpdateChecker.CheckForUpdate("2.1.0"));
+            // A breaking release above the installed one comes first.
+            Assert.True(await UpdateChecker.CheckForUpdate("1.0.0"));
+            Assert.Equal(new Version(1, 1, 0), UpdateChecker.ServerVersion);
+            Assert.Equal(new[] { "b" }, UpdateChecker.SummaryChangelog);
 
-            string target = Path.Combine(_updateFolder, "downloaded.exe");
-            Assert.True(await service.DownloadFileAsync(ApiEndpoints.ServerFilePath + info.Releases["1.1.0"].FileNormal, target));
-            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(target));
-            Assert.False(await service.DownloadFileAsync(ApiEndpoints.ServerFilePath + "missing.exe", Path.Combine(_updateFolder, "missing.exe")));
+            Assert.True(await UpdateChecker.CheckForUpdate("1.5.0"));
+            string target = Path.Combine(_updateFolder, "download");
+            Directory.CreateDirectory(target);
+            Assert.True(await UpdateChecker.DownloadUpdate(target));
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(target, "setup.exe")));
         }
     }
 }

@@ -44,7 +44,9 @@ namespace NORLANIA.Update
             }
         }
 
-        public static async Task<bool> CheckForUpdate()
+        public static Task<bool> CheckForUpdate() => CheckForUpdate(App.ServiceManager.RequestServiceOfType<NORLANIA.Stores.ContextStore>().SwVersion);
+
+        internal static async Task<bool> CheckForUpdate(string localVersion)
         {
             try
             {
@@ -54,7 +56,7 @@ namespace NORLANIA.Update
                 UpdateInfo = await _service.GetJsonAsync<UpdateInfo>(NORLANIA.Server.ApiEndpoints.ReleasesFilePath);
 
                 // Determine versions
-                _localVersion = new Version(App.ServiceManager.RequestServiceOfType<NORLANIA.Stores.ContextStore>().SwVersion);
+                _localVersion = new Version(localVersion);
                 ServerVersion = GetLatestOrNextHigherBreakingVersion();
 
                 // Compare and check for mandatory updates
