@@ -12,6 +12,7 @@ using System.Diagnostics;
 using System.IO;
 using updater.Models;
 using System.Net.Cache;
+using System.Configuration;
 
 namespace updater
 {
@@ -142,7 +143,7 @@ namespace updater
         UpdateFile check_for_update_temporary() {
             var networkCredential = new NetworkCredential("<update-user>", "<update-password>");
 
-            var request = WebRequest.Create("https://svn.vendor.example/svn/maintenance-software/update_msw2.json");
+            var request = WebRequest.Create(ConfigurationManager.AppSettings["update_list_url"]);
             request.CachePolicy = new HttpRequestCachePolicy(HttpRequestCacheLevel.NoCacheNoStore);
             request.Credentials = networkCredential;
             using(var stream = request.GetResponse().GetResponseStream()) {

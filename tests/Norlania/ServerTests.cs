@@ -127,8 +127,8 @@ namespace Tests.Norlania
         public async Task UpdateIsOfferedOnlyForANewerReleaseAndItsSetupDownloads()
         {
             File.WriteAllText(Path.Combine(_updateFolder, "releases.json"), "{'channels':{'stable':['1.0.0','1.1.0','2.0.0'],'internal':['2.0.0']},"
-                + "'releases':{'1.1.0':{'breaking':true,'changelog':['b']},'2.0.0':{'file_normal':'setup.exe','mandatory':true,'changelog':['c']}}}");
-            File.WriteAllBytes(Path.Combine(_updateFolder, "setup.exe"), new byte[] { 1, 2, 3 });
+                + "'releases':{'1.1.0':{'breaking':true,'changelog':['b']},'2.0.0':{'file_normal':'setup.exe','file_user':'setup_user.exe','mandatory':true,'changelog':['c']}}}");
+            File.WriteAllBytes(Path.Combine(_updateFolder, "setup_user.exe"), new byte[] { 1, 2, 3 });
 
             Assert.True(await UpdateChecker.CheckForUpdate("1.5.0"));
             Assert.Equal(new Version(2, 0, 0), UpdateChecker.ServerVersion);
@@ -143,8 +143,9 @@ namespace Tests.Norlania
             Assert.True(await UpdateChecker.CheckForUpdate("1.5.0"));
             string target = Path.Combine(_updateFolder, "download");
             Directory.CreateDirectory(target);
+            // versioninfo.json beside the program names a user installation, so the user setup downloads.
             Assert.True(await UpdateChecker.DownloadUpdate(target));
-            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(target, "setup.exe")));
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(target, "setup_user.exe")));
         }
     }
 }
