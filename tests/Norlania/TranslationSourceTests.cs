@@ -1,8 +1,10 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Resources;
 using NORLANIA.GUI.Resources;
 using NORLANIA.Util;
 using Xunit;
@@ -23,12 +25,20 @@ namespace Tests.Norlania
             source.PropertyChanged += handler;
             try
             {
-                source.CurrentCulture = new CultureInfo("fr");
+                source.CurrentCulture = new CultureInfo("de");
 
-                Assert.Equal("fr", source.CurrentCulture.Name);
+                Assert.Equal("de", source.CurrentCulture.Name);
                 Assert.Equal(new[] { string.Empty }, changed);
-                // No French texts ship, so the English ones stand in.
-                Assert.Equal("Error", source["xg070_error"]);
+                Assert.Equal("Fehler", source["xg070_error"]);
+                // Each language of the menu holds its own text of every key of the English file (no fallback).
+                IEnumerable<string> keys = Resources.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, false)
+                    .Cast<DictionaryEntry>().Select(entry => (string)entry.Key);
+                Assert.Equal(649, keys.Count());
+                foreach (string language in new[] { "de", "fr", "it" })
+                {
+                    ResourceSet texts = Resources.ResourceManager.GetResourceSet(new CultureInfo(language), true, false);
+                    Assert.All(keys, key => Assert.NotNull(texts.GetString(key)));
+                }
             }
             finally
             {
