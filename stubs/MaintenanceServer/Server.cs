@@ -170,12 +170,13 @@ namespace MaintenanceServer
             var session = new Session { Expiration = Now() + (long)SessionLifetime.TotalMilliseconds };
             try
             {
-                XElement root = XDocument.Parse(licence).Root;
+                // 001 sends the .lic file's text: base64 of the signed licence XML.
+                XElement root = XDocument.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(licence.Trim()))).Root;
                 string level = (string)root.Element("Level");
                 session.Level = level != null && LicenceLevels.TryGetValue(level, out uint named) ? named : uint.TryParse(level, out uint number) ? number : 0;
                 session.User = (string)root.Element("Nickname");
             }
-            catch (System.Xml.XmlException) { }
+            catch (Exception ex) when (ex is System.Xml.XmlException || ex is FormatException) { }
 
             string token = Guid.NewGuid().ToString();
             _sessions[token] = session;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using NORLANIA.HID;
 using Xunit;
@@ -24,6 +25,27 @@ namespace Tests.Norlania
                 Assert.DoesNotContain(true, reports);
             }
             Assert.False(connection.Connected);
+        }
+
+        // A connector that finds its device, whose driver then reports it gone (as after an unplug).
+        private class UnpluggedConnector : IConnector
+        {
+            public bool connect(NORLANIA.HID.Driver.HIDDriver driver) => true;
+        }
+
+        // An unplugged device ends the connection, and the auto-connector connects again.
+        [Fact]
+        public void UnpluggedDeviceEndsTheConnectionAndTheAutoConnectorConnectsAgain()
+        {
+            var connection = new Connection(new UnpluggedConnector());
+            var reports = new List<bool>();
+            connection.connectedChanged += connected => { lock (reports) reports.Add(connected); };
+            var connector = new AutoConnectorThread(connection);
+            connector.start();
+            Thread.Sleep(1800);
+            connector.stop();
+            lock (reports)
+                Assert.Equal(new[] { true, false, true }, reports.Take(3));
         }
     }
 }

@@ -55,8 +55,8 @@ namespace Tests.Norlania
 
         private static async Task OpenSession(string token = null)
         {
-            // The body SessionRequest builds from the user's single .lic file.
-            var licence = new JObject { { "license", "<License><Level>Service</Level></License>" } };
+            // The body SessionRequest builds from the user's single .lic file: base64 of the licence XML.
+            var licence = new JObject { { "license", Convert.ToBase64String(Encoding.UTF8.GetBytes("<License><Level>Service</Level></License>")) } };
             SessionResponse session = await Send(new SessionRequest(), new StringContent(licence.ToString(), Encoding.UTF8, "application/json"));
             Assert.Equal(HttpStatusCode.OK, session.StatusCode);
             Assert.True(session.ValidUntilUnixMs > DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());

@@ -123,6 +123,15 @@ namespace NORLANIA.HID
                         _receive_thread_abort_flag = true;
                     }
                 }
+                else if (!_driver.DeviceConnected)
+                {
+                    // The driver lost the device (unplugged): the connection ends, so the
+                    // auto-connector connects again once it is back.
+                    _receive_thread = null;
+                    if (!_receive_thread_abort_flag)
+                        Connected = false;
+                    return;
+                }
             }
             _receive_thread = null;
         }
