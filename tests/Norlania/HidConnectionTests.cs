@@ -8,11 +8,9 @@ namespace Tests.Norlania
 {
     public class HidConnectionTests
     {
-        // With no dongle attached each attempt reports not connected, and the auto-connector tries again.
-        [Fact]
-        public void AutoConnectorKeepsRetryingWhileNoDongleIsAttached()
+        // What connectedChanged reports while the auto-connector keeps the connection up for 1.8 s.
+        private static List<bool> ReportsWhileAutoConnecting(Connection connection)
         {
-            var connection = new Connection(new ConnectorDongle());
             var reports = new List<bool>();
             connection.connectedChanged += connected => { lock (reports) reports.Add(connected); };
             var connector = new AutoConnectorThread(connection);
@@ -20,10 +18,17 @@ namespace Tests.Norlania
             Thread.Sleep(1800);
             connector.stop();
             lock (reports)
-            {
-                Assert.True(reports.Count >= 2);
-                Assert.DoesNotContain(true, reports);
-            }
+                return reports.ToList();
+        }
+
+        // With no dongle attached each attempt reports not connected, and the auto-connector tries again.
+        [Fact]
+        public void AutoConnectorKeepsRetryingWhileNoDongleIsAttached()
+        {
+            var connection = new Connection(new ConnectorDongle());
+            List<bool> reports = ReportsWhileAutoConnecting(connection);
+            Assert.True(reports.Count >= 2);
+            Assert.DoesNotContain(true, reports);
             Assert.False(connection.Connected);
         }
 
@@ -37,15 +42,8 @@ namespace Tests.Norlania
         [Fact]
         public void UnpluggedDeviceEndsTheConnectionAndTheAutoConnectorConnectsAgain()
         {
-            var connection = new Connection(new UnpluggedConnector());
-            var reports = new List<bool>();
-            connection.connectedChanged += connected => { lock (reports) reports.Add(connected); };
-            var connector = new AutoConnectorThread(connection);
-            connector.start();
-            Thread.Sleep(1800);
-            connector.stop();
-            lock (reports)
-                Assert.Equal(new[] { true, false, true }, reports.Take(3));
+            List<bool> reports = ReportsWhileAutoConnecting(new Connection(new UnpluggedConnector()));
+            Assert.Equal(new[] { true, false, true }, reports.Take(3));
         }
     }
 }
