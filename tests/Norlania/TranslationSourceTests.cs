@@ -11,7 +11,12 @@ using Xunit;
 
 namespace Tests.Norlania
 {
+    // The language switch is global: these tests run alone, so no other test reads its texts in German.
+    [CollectionDefinition("Language", DisableParallelization = true)]
+    public class LanguageCollection { }
+
     // The program's texts come from TranslationSource, by key, in the chosen language.
+    [Collection("Language")]
     public class TranslationSourceTests
     {
         // The language commands live in TitlebarViewModel, which cannot run without WPF; they set
