@@ -54,7 +54,7 @@ namespace NORLANIA.FunctionTest {
                     }
                 }
                 catch(Exception) {
-                    _viewmodel!.Revert();
+                    _viewmodel?.Revert();
                     if (State != TestState.ABORTED && _testStepStore.ActiveTestStep is AmbientLightSensorCoveredTestStep) {
                         MessageBox.Show(TranslationSource.Instance["xf003_too_bright"]);
                         // Attempts 1 and 2 that are too bright let the operator skip. The third
