@@ -79,6 +79,7 @@ namespace NORLANIA.FunctionTest
                         _testStepStore.UpdateEvent();
                         break;
                     }
+                    await Task.Delay(500);
                 }
             }
             catch (Exception ex)
