@@ -70,7 +70,11 @@ namespace NORLANIA.FunctionTest
                 loaded_report_file.to_pdf(json_file_path + ".pdf");
                 TryUpdateServiceToServer(json_file_path + ".json", report_file.to_json_string());
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.ToString());
+                MessageBox.Show(TranslationSource.Instance["xf294_finish_error"] + "\r\n\r\n" + ex.Message, TranslationSource.Instance["xg070_error"], MessageBoxButton.OK, MessageBoxImage.Hand);
+            }
 
             // If the PDF was not written, Process.Start throws and the message below shows the
             // full path that was tried.
