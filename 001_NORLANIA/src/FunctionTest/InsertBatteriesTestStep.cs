@@ -62,9 +62,18 @@ namespace NORLANIA.FunctionTest {
         /// </summary>
         private async void DeviceNotOnTesterFound()
         {
-            await SYVALIXCommandHandler.Instance.Enqueue(new CommandGroup()
-                    .Add(new SetDutVoltageCommand(0))
-                );
+            try
+            {
+                await SYVALIXCommandHandler.Instance.Enqueue(new CommandGroup()
+                        .Add(new SetDutVoltageCommand(0))
+                    );
+            }
+            catch
+            {
+                State = TestState.FAILED;
+                _testStepStore.UpdateEvent();
+                return;
+            }
 
             _prilanoStore.RemoveDevice(_testStepStore.ActiveTestedPrilano);
 
