@@ -212,7 +212,14 @@ namespace NORLANIA.GUI.ViewModels
                 {
                     var file_path = saveFileDialog.FileName;
                     var data = file.toJson();
-                    File.WriteAllText(file_path, data);
+                    try
+                    {
+                        File.WriteAllText(file_path, data);
+                    }
+                    catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                    {
+                        MessageBox.Show(ex.Message, TranslationSource.Instance["xg071_warning"], MessageBoxButton.OK, MessageBoxImage.Error);
+                    }
                 }
             }
         }
