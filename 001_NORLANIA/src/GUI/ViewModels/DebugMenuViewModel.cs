@@ -469,7 +469,16 @@ namespace NORLANIA.GUI.ViewModels
             {
                 string filePath = openFileDialog.FileName;
                 string fileName = openFileDialog.SafeFileName;
-                var test_Report = JObject.Parse(File.ReadAllText(filePath));
+                JObject test_Report;
+                try
+                {
+                    test_Report = JObject.Parse(File.ReadAllText(filePath));
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex.ToString());
+                    return;
+                }
 
                 // The report-kind check runs before the validity check, so the printed message
                 // tells which rule failed. Anything that IsTestReport rejects is treated as an
@@ -524,7 +533,16 @@ namespace NORLANIA.GUI.ViewModels
             {
                 string filePath = openFileDialog.FileName;
                 string fileName = openFileDialog.SafeFileName;
-                var test_Report = JObject.Parse(File.ReadAllText(filePath));
+                JObject test_Report;
+                try
+                {
+                    test_Report = JObject.Parse(File.ReadAllText(filePath));
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex.ToString());
+                    return;
+                }
 
                 if (!test_Report.IsTestReport())
                 {
