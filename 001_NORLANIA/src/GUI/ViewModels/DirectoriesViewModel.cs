@@ -75,8 +75,8 @@ namespace NORLANIA.GUI.ViewModels
                 () => UpdateReportPath);
 
             // Initialize Open Explorer Commands
-            OpenExplorerTestReportPathCommand = new OpenExplorerAtPathCommand(TestReportPath);
-            OpenExplorerUpdateReportPathCommand = new OpenExplorerAtPathCommand(UpdateReportPath);
+            OpenExplorerTestReportPathCommand = new ProxyCommand(p => new OpenExplorerAtPathCommand(TestReportPath).Execute(p));
+            OpenExplorerUpdateReportPathCommand = new ProxyCommand(p => new OpenExplorerAtPathCommand(UpdateReportPath).Execute(p));
             OpenExplorerUserSettingsPathCommand = new OpenExplorerAtPathCommand(SettingsPath);
 
             // Initialize Default Path Commands

@@ -199,10 +199,10 @@ namespace NORLANIA.GUI.ViewModels
             RescueDeviceCommand = new ProxyCommand(RescueDeviceCommandCallback);
 
             OpenAndSaveDeviceListInFileDialog = new ProxyCommand(OpenAndSaveDeviceListInFileDialogCallback);
-            // The path is read from settings when the view model is built and handed to the
-            // command at that point.
-            OpenExplorerTestReportPathCommand = new OpenExplorerAtPathCommand(_contextStore.Settings.inSettingsStoredTestReportPath);
-            OpenExplorerFirmwareReportPathCommand = new OpenExplorerAtPathCommand(_contextStore.Settings.inSettingsStoredUpdateReportPath);
+            // The path is read from settings each time the command runs, so a folder chosen later
+            // in the settings is opened.
+            OpenExplorerTestReportPathCommand = new ProxyCommand(p => new OpenExplorerAtPathCommand(_contextStore.Settings.inSettingsStoredTestReportPath).Execute(p));
+            OpenExplorerFirmwareReportPathCommand = new ProxyCommand(p => new OpenExplorerAtPathCommand(_contextStore.Settings.inSettingsStoredUpdateReportPath).Execute(p));
             OpenExplorerLegacyPathCommand = new ProxyCommand(OpenExplorerLegacyPathCommandCallback);
             UploadTestReportToServerCommand = new ProxyCommand(UploadTestReportToServerCommandCallback);
             UploadUpdateReportToServerCommand = new ProxyCommand(UploadUpdateReportToServerCommandCallback);
