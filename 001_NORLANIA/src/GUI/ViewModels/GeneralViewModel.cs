@@ -194,6 +194,7 @@ namespace NORLANIA.GUI.ViewModels
                             if (newDays >= _limitsStore.CurrentLimits.MaintenanceDateMin)
                             {
                                 _contextStore.Settings.custom_next_maintenance_date = newDays;
+                                _contextStore.Update();
                                 Error = string.Empty;
                             }
                             else
@@ -204,6 +205,7 @@ namespace NORLANIA.GUI.ViewModels
                         else
                         {
                             _contextStore.Settings.custom_next_maintenance_date = _limitsStore.CurrentLimits.MaintenanceDateMax;
+                            _contextStore.Update();
                             _customDays = Convert.ToString(_limitsStore.CurrentLimits.MaintenanceDateMax);
                             Error = string.Empty;
                         }
