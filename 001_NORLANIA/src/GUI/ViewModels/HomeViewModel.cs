@@ -267,6 +267,8 @@ namespace NORLANIA.GUI.ViewModels
             SetBLEVisuals();
             OnPropertyChanged(nameof(IsDongleReady));
             OnPropertyChanged(nameof(IsDongleNotReady));
+            OnPropertyChanged(nameof(IsFunctionTestAllowed));
+            OnPropertyChanged(nameof(IsFunctionTestNotAllowedTooltipVisible));
         }
 
         private void NavigateConnectDeviceCommandCallback(object obj)
@@ -353,6 +355,12 @@ namespace NORLANIA.GUI.ViewModels
             OnPropertyChanged(nameof(IsRefreshButtonEnabled));
             OnPropertyChanged(nameof(IsRefreshButtonVisible));
             OnPropertyChanged(nameof(TesterConnectedAtLeastOnce));
+            OnPropertyChanged(nameof(IsAmbientLightTooDark));
+            OnPropertyChanged(nameof(IsAmbientLightTooBright));
+            OnPropertyChanged(nameof(IsAmbientNoiseTooLoud));
+            OnPropertyChanged(nameof(IsTaskQueueNotEmpty));
+            OnPropertyChanged(nameof(IsFunctionTestAllowed));
+            OnPropertyChanged(nameof(IsFunctionTestNotAllowedTooltipVisible));
         }
 
         /// <summary>
