@@ -83,6 +83,7 @@ namespace NORLANIA.GUI.ViewModels
         private void ClosePassDialogCommandCallback(object obj)
         {
             IsPassDialogVisible = false;
+            OnPropertyChanged(nameof(IsPassDialogVisible));
             _contextStore.Update();
             CheckMarkedToBeRemovedDeviceExists();
         }
