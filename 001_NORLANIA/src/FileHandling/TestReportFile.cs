@@ -255,18 +255,18 @@ namespace NORLANIA.FileHandling
             if (_tester.FirmwareVersionWithSVN.Svnref != 0) tester_version += String.Format(" (r{0})", _tester.FirmwareVersionWithSVN.Svnref);
 
             var user_address_data = "";
-            // There may be no operator. Each field is expected to be a non-null string, because
-            // .Length is read directly.
+            // There may be no operator, and a field may be null. A null field is left out like an
+            // empty one.
             if (_operator != null)
             {
-                if (_operator.Name.Length > 0) user_address_data += _operator.Name + "\r";
-                if (_operator.Address.Length > 0) user_address_data += _operator.Address + "\r";
-                if (_operator.City.Length > 0) user_address_data += _operator.City + "\r";
+                if (_operator.Name?.Length > 0) user_address_data += _operator.Name + "\r";
+                if (_operator.Address?.Length > 0) user_address_data += _operator.Address + "\r";
+                if (_operator.City?.Length > 0) user_address_data += _operator.City + "\r";
                 // State and zip code print only when both are present, on one line.
-                if (_operator.StateProvince.Length > 0 && _operator.ZipPostalCode.Length > 0) user_address_data += _operator.StateProvince + " " + _operator.ZipPostalCode + "\r";
-                if (_operator.Country.Length > 0) user_address_data += _operator.Country + "\r";
-                if (_operator.Email.Length > 0) user_address_data += _operator.Email + "\r";
-                if (_operator.Phone.Length > 0) user_address_data += _operator.Phone + "\r";
+                if (_operator.StateProvince?.Length > 0 && _operator.ZipPostalCode?.Length > 0) user_address_data += _operator.StateProvince + " " + _operator.ZipPostalCode + "\r";
+                if (_operator.Country?.Length > 0) user_address_data += _operator.Country + "\r";
+                if (_operator.Email?.Length > 0) user_address_data += _operator.Email + "\r";
+                if (_operator.Phone?.Length > 0) user_address_data += _operator.Phone + "\r";
             }
             // Drops the trailing separator so no empty line follows the last field. With no
             // operator data this leaves an empty string.

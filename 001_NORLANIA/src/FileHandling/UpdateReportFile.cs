@@ -203,29 +203,28 @@ namespace NORLANIA.FileHandling
 
             if (_operator != null)
             {
-                // Each operator field must be a non-null string, because Length is read without a
-                // null check.
-                if (_operator.Name.Length > 0)
+                // A null operator field is left out like an empty one.
+                if (_operator.Name?.Length > 0)
                     str_operator = str_operator + _operator.Name + "\r";
 
-                if (_operator.Address.Length > 0)
+                if (_operator.Address?.Length > 0)
                     str_operator = str_operator + _operator.Address + "\r";
 
-                if (_operator.City.Length > 0)
+                if (_operator.City?.Length > 0)
                     str_operator = str_operator + _operator.City + "\r";
 
                 // State and postal code are printed together only when both are present. If either
                 // one is empty, neither is printed.
-                if (_operator.StateProvince.Length > 0 && _operator.ZipPostalCode.Length > 0)
+                if (_operator.StateProvince?.Length > 0 && _operator.ZipPostalCode?.Length > 0)
                     str_operator = str_operator + _operator.StateProvince + " " + _operator.ZipPostalCode + "\r";
 
-                if (_operator.Country.Length > 0)
+                if (_operator.Country?.Length > 0)
                     str_operator = str_operator + _operator.Country + "\r";
 
-                if (_operator.Email.Length > 0)
+                if (_operator.Email?.Length > 0)
                     str_operator = str_operator + _operator.Email + "\r";
 
-                if (_operator.Phone.Length > 0)
+                if (_operator.Phone?.Length > 0)
                     str_operator = str_operator + _operator.Phone + "\r";
             }
 

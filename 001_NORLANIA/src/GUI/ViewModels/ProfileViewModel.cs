@@ -86,13 +86,13 @@ namespace NORLANIA.GUI.ViewModels
 		{
 			string data = "";
 			
-			if (Name.Length > 0) { data += Name + "\r"; }
-			if (Address.Length > 0) { data += Address + "\r"; }
-			if (City.Length > 0) { data += City + "\r"; }
-			if (StateProvince.Length > 0 && ZipPostalCode.Length > 0) { data += StateProvince + " " + ZipPostalCode + "\r"; }
-			if (Country.Length > 0) { data += Country + "\r"; }
-			if (Email.Length > 0) { data += Email + "\r"; }
-			if (Phone.Length > 0) { data += Phone + "\r"; }
+			if (Name?.Length > 0) { data += Name + "\r"; }
+			if (Address?.Length > 0) { data += Address + "\r"; }
+			if (City?.Length > 0) { data += City + "\r"; }
+			if (StateProvince?.Length > 0 && ZipPostalCode?.Length > 0) { data += StateProvince + " " + ZipPostalCode + "\r"; }
+			if (Country?.Length > 0) { data += Country + "\r"; }
+			if (Email?.Length > 0) { data += Email + "\r"; }
+			if (Phone?.Length > 0) { data += Phone + "\r"; }
 
 			data = data.TrimEnd('\r');
 			return data;
