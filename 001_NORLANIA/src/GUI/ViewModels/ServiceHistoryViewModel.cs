@@ -120,9 +120,10 @@ namespace NORLANIA.GUI.ViewModels
                 }
                 catch(Exception e)
                 {
-                    // Any network, parse or write failure goes only to the console. No file is
-                    // written and no message is shown.
+                    // Any network, parse or write failure goes to the console and is shown to the
+                    // user. No file is written.
                     Console.WriteLine(e.ToString());
+                    System.Windows.MessageBox.Show(TranslationSource.Instance["xf294_finish_error"] + "\r\n\r\n" + e.Message, TranslationSource.Instance["xg070_error"], MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
         }
@@ -158,6 +159,7 @@ namespace NORLANIA.GUI.ViewModels
                 catch (Exception e)
                 {
                     Console.WriteLine(e.ToString());
+                    System.Windows.MessageBox.Show(TranslationSource.Instance["xd012_firmware_error2"] + "\r\n\r\n" + e.Message, TranslationSource.Instance["xg070_error"], MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
         }
