@@ -60,6 +60,7 @@ namespace NORLANIA.GUI.ViewModels
                 }
             }
 
+            MyDictionary = dict;
             OnPropertyChanged("CommentText");
             OnPropertyChanged("MyDictionary");
 
