@@ -238,6 +238,7 @@ namespace NORLANIA.GUI.ViewModels
 					if (startupInformation.Image != null)
 					{
 						_merged.Image = startupInformation.Image;
+						_startupImageChanged = true;
 						_merged.OnManualUpdateWhenChanged();
 					}
 				}
