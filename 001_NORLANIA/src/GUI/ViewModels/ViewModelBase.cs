@@ -20,26 +20,32 @@ namespace NORLANIA.GUI.ViewModels
         /// </summary>
         protected void OnPropertyChangedDebounce(string propertyName = null, int time = 300)
         {
-            if(debounceTimers.ContainsKey(propertyName))
+            lock (debounceTimers)
             {
-                debounceTimers[propertyName].Stop();
-                debounceTimers[propertyName].Dispose();
+                if(debounceTimers.ContainsKey(propertyName))
+                {
+                    debounceTimers[propertyName].Stop();
+                    debounceTimers[propertyName].Dispose();
+                }
+
+                Timer timer = new Timer(time);
+                // System.Timers.Timer runs this handler on a thread-pool thread, so the notice is
+                // raised off the calling thread.
+                timer.Elapsed += (sender, args) => 
+                {
+                    lock (debounceTimers)
+                    {
+                        timer.Stop();
+                        timer.Dispose();
+
+                        debounceTimers.Remove(propertyName);
+                    }
+
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName)); 
+                };
+                debounceTimers[propertyName] = timer;
+                timer.Start();
             }
-
-            Timer timer = new Timer(time);
-            // System.Timers.Timer runs this handler on a thread-pool thread, so the notice is
-            // raised off the calling thread.
-            timer.Elapsed += (sender, args) => 
-            {
-                timer.Stop();
-                timer.Dispose();
-
-                debounceTimers.Remove(propertyName);
-
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName)); 
-            };
-            debounceTimers[propertyName] = timer;
-            timer.Start();
         }
 
         private Dictionary<string, Timer> debounceTimers = new Dictionary<string, Timer>();
@@ -49,12 +55,15 @@ namespace NORLANIA.GUI.ViewModels
         /// </summary>
         public virtual void Dispose()
         {
-            foreach(var v in debounceTimers.Values)
+            lock (debounceTimers)
             {
-                v.Stop();
-                v.Dispose();
+                foreach(var v in debounceTimers.Values)
+                {
+                    v.Stop();
+                    v.Dispose();
+                }
+                debounceTimers.Clear();
             }
-            debounceTimers.Clear();
         }
     }
 }
