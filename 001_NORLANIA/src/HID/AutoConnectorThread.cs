@@ -58,7 +58,7 @@ namespace NORLANIA.HID
         /// </summary>
         private void thread_task_function()
         {
-            while (!_thread_abort)
+            while (!_thread_abort && _thread == Thread.CurrentThread)
             {
                 if (!_connection.Connected)
                 {
