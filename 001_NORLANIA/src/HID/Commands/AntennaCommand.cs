@@ -508,10 +508,10 @@ public override void Execute()
             Console.WriteLine("SYVALIXCommand ReadSelfTest");
             protocol.SetPulseRule((Func<byte[], bool>) (received =>
             {
-                int length = ReadSelfTestCommand.selfTestRule.Length;
+                int length = ReadSelfTestCommand.selfTestRule.Length - 2;
                 byte[] destinationArray = new byte[length];
                 Array.Copy((Array) received, 0, (Array) destinationArray, 0, length);
-                return Enumerable.SequenceEqual<byte>((IEnumerable<byte>) destinationArray, (IEnumerable<byte>) ReadSelfTestCommand.selfTestRule);
+                return Enumerable.SequenceEqual<byte>((IEnumerable<byte>) destinationArray, ReadSelfTestCommand.selfTestRule.Take(length));
             }));
             if (!protocol.Send(Protocol.USB_PROTOCOL.PROTOCOL_DONGLE_CONTR_IN, ReadSelfTestCommand.selfTestByteArray, (byte) ReadSelfTestCommand.selfTestByteArray.Length))
             {
