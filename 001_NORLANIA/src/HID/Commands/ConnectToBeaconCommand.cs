@@ -28,7 +28,7 @@ namespace NORLANIA.HID.Commands
 				return;
 			}
 
-			// The MAC is recorded before the link exists. ReceivePulse clears it again on timeout.
+			// The MAC is recorded before the link exists. A failed send, a timeout or a refusal clears it.
 			SYVALIXCommandHandler.connection_state.connected_mac = _mac;
 
 			new EnableBLEStickCommand(false).Execute();
@@ -122,7 +122,8 @@ namespace NORLANIA.HID.Commands
 			{
 				p.ResetPulseRule();
 				Console.WriteLine("Command could not be send. - " + this.ToString());
-				return;
+				SYVALIXCommandHandler.connection_state.connected_mac = null;
+				throw new Exception("Command could not be send. - " + this.ToString());
 			}
 			else
 			{
@@ -143,6 +144,7 @@ namespace NORLANIA.HID.Commands
 						// state 2 succeeds.
 						if (protocol.LastResult[8] != 2)
 						{
+							SYVALIXCommandHandler.connection_state.connected_mac = null;
 							throw new Exception("Client closed connection.");
 						}
 
