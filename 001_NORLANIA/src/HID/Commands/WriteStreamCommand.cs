@@ -129,7 +129,7 @@ namespace NORLANIA.HID.Commands
         }
 
         private void write_stream() {
-            IProtocol protocol=ProtocolDongle.Instance;
+            IProtocol protocol = _sourcedest == USB_SOURCE_DEST.DONGLE ? (IProtocol)ProtocolDongle.Instance : ProtocolTester.Instance;
 
             lock (protocol) {
                 int offset = 0;
