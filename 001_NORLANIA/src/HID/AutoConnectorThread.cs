@@ -26,7 +26,7 @@ namespace NORLANIA.HID
         {
             if (_thread == null)
             {
-                _thread = new Thread(() => thread_task_function());
+                _thread = new Thread(() => thread_task_function()) { IsBackground = true };
                 _thread_abort = false;
                 _thread.Start();
             }

@@ -34,7 +34,7 @@ namespace NORLANIA.HID
             // Does nothing while a worker is already set.
             if (_commandHandlerThread == null)
             {
-                _commandHandlerThread = new Thread(CommandHandler) {Name = "Command handler thread", Priority = ThreadPriority.Normal};
+                _commandHandlerThread = new Thread(CommandHandler) {Name = "Command handler thread", Priority = ThreadPriority.Normal, IsBackground = true};
                 _commandHandlerThread.Start();
                 Console.WriteLine("Command handler thread started");
             }
