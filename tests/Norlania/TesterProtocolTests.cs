@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using HidSharp;
 using NORLANIA.HID;
@@ -77,6 +78,23 @@ namespace Tests.Norlania
 
             Assert.Equal("v1.40 (r1494)", command.version.ToString());
             Assert.Equal(3, command.hwindex);
+        }
+
+        // Connecting again right after a close, as a reconnect does, gives a link that still reads.
+        [Fact]
+        public void ConnectRightAfterCloseStillReceivesTheBenchsReplies()
+        {
+            var payload = new byte[21];
+            payload[0] = 0x12;
+            payload[5] = 0x2C;
+            payload[6] = 0x01;
+            _bench.Answer = frame => new[] { Reply(payload) };
+
+            _connection.close();
+            _connection.connect();
+            Thread.Sleep(300);
+
+            Assert.Equal(300, new ReadAdcValueCommand(Tester2Adc.SUPPLY_VOLTAGE).Read());
         }
 
         // Opens no device: connecting hands the driver a HID stream on which the bench answers.

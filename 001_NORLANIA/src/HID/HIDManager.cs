@@ -73,7 +73,7 @@ namespace NORLANIA.HID
             // There is at most one receive thread per connection. It clears this field on exit, so
             // a later connect can start a new one. As a background thread, it does not keep the
             // process alive.
-            if (_receive_thread == null)
+            if (_receive_thread == null || _receive_thread_abort_flag)
             {
                 _receive_thread = new System.Threading.Thread(new System.Threading.ThreadStart(receive_thread_function));
                 _receive_thread.Name = "BeaconCommDriver - ReceiveThread HID 1";
@@ -94,7 +94,7 @@ namespace NORLANIA.HID
 
         void receive_thread_function()
         {
-            while (_receive_thread_abort_flag == false)
+            while (_receive_thread_abort_flag == false && _receive_thread == System.Threading.Thread.CurrentThread)
             {
                 int size = 0;
                 byte[] data = _driver.Read(out size);
@@ -127,13 +127,17 @@ namespace NORLANIA.HID
                 {
                     // The driver lost the device (unplugged): the connection ends, so the
                     // auto-connector connects again once it is back.
-                    _receive_thread = null;
-                    if (!_receive_thread_abort_flag)
-                        Connected = false;
+                    if (_receive_thread == System.Threading.Thread.CurrentThread)
+                    {
+                        _receive_thread = null;
+                        if (!_receive_thread_abort_flag)
+                            Connected = false;
+                    }
                     return;
                 }
             }
-            _receive_thread = null;
+            if (_receive_thread == System.Threading.Thread.CurrentThread)
+                _receive_thread = null;
         }
 
         public void Write(byte[] buffer, int datasize)
