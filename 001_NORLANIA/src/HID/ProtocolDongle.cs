@@ -15,16 +15,18 @@ namespace NORLANIA.HID
     class ProtocolDongle : IProtocol
     {
         /// <summary>
-        /// Reused for every packet. LastResult returns this same array, so its contents change when
-        /// the next packet arrives. Bytes past the current payload keep values from earlier
-        /// packets.
+        /// Reused for every packet, so its contents change when the next packet arrives. LastResult
+        /// returns a copy of the packet that last matched the pulse rule. Bytes past the current
+        /// payload keep values from earlier packets.
         /// </summary>
         private byte[] mRecData = new byte[255];
         public byte[] _last_result = new byte[0];
+        private byte[] _pulsedResult = new byte[0];
+        private bool _pulsed = false;
 
         public byte[] LastResult
         {
-            get { return _last_result; }
+            get { return _pulsedResult; }
         }
 
         private byte[] receiveBufferData;
@@ -356,7 +358,7 @@ namespace NORLANIA.HID
 
         /// <summary>
         /// Pulse wakes at most one thread already inside Monitor.Wait. A matching packet that
-        /// arrives before the caller waits is not seen.
+        /// arrives before the caller waits is recorded for the next wait.
         /// </summary>
         bool CheckRuleOnReceive(byte[] data)
         {
@@ -364,6 +366,8 @@ namespace NORLANIA.HID
             {
                 lock (this)
                 {
+                    _pulsedResult = (byte[])data.Clone();
+                    _pulsed = true;
                     System.Threading.Monitor.Pulse(this);
                 }
                 return true;
@@ -415,11 +419,13 @@ namespace NORLANIA.HID
         public void SetPulseRule(Func<byte[], bool> value)
         {
             _PulseRule = value;
+            _pulsed = false;
         }
 
         public void ResetPulseRule()
         {
             _PulseRule = EmptyRule;
+            _pulsed = false;
         }
 
         /// <summary>
@@ -433,9 +439,9 @@ namespace NORLANIA.HID
             {
                 try
                 {
-                    if (System.Threading.Monitor.Wait(this, timeout))
+                    if (_pulsed || System.Threading.Monitor.Wait(this, timeout))
                     {
-                        callback?.Invoke(LastResult);
+                        callback?.Invoke(_pulsedResult);
                         return;
                     }
                     throw new Exception("Timeout exception - " + ToString());
