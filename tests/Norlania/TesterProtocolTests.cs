@@ -80,6 +80,18 @@ namespace Tests.Norlania
             Assert.Equal(3, command.hwindex);
         }
 
+        // Frames of different lengths can share one report; each is cut at its own length.
+        [Fact]
+        public void ShortReplyBehindALongerFrameInTheSameReportIsRead()
+        {
+            var other = new byte[21];
+            other[0] = 0x3e;
+            byte[] adc = { 0x12, 0, 0, 0, 0, 0x2C, 0x01 };
+            _bench.Answer = frame => new[] { Reply(other).Concat(Reply(adc)).ToArray() };
+
+            Assert.Equal(300, new ReadAdcValueCommand(Tester2Adc.SUPPLY_VOLTAGE).Read());
+        }
+
         // Connecting again right after a close, as a reconnect does, gives a link that still reads.
         [Fact]
         public void ConnectRightAfterCloseStillReceivesTheBenchsReplies()

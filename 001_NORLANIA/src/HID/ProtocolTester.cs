@@ -51,6 +51,7 @@ namespace NORLANIA.HID
         public void ResetPulseRule()
         {
             _PulseRule = EmptyRule;
+            _pulsed = false;
         }
 
         private const int LENGTH_POSITION = 1;
@@ -61,6 +62,7 @@ namespace NORLANIA.HID
         private const int COMMAND_LENGTH = 0x01;
 
         private Func<byte[], bool> _PulseRule;
+        private bool _pulsed = false;
 
         Connection _connection;
 
@@ -110,6 +112,7 @@ namespace NORLANIA.HID
         public void SetPulseRule(Func<byte[], bool> value)
         {
             _PulseRule = value;
+            _pulsed = false;
         }
 
         public void init()
@@ -136,14 +139,15 @@ namespace NORLANIA.HID
                 Array.Copy(data, offset, this.receiveBufferData, this.receiveBufferIndex, length);
                 this.receiveBufferIndex += length;
 
-                // Computed once per call from the frame at the front, and every frame consumed in
-                // the loop uses this length. Example: size byte 20 gives a 28-byte frame.
-                int mSizeOfUSBHeader = USB_HEADER_SIZE + receiveBufferData[USB_SIZE_POSITION];
+                // Computed for each frame at the front of the buffer. Example: size byte 20 gives
+                // a 28-byte frame.
+                int mSizeOfUSBHeader;
 
                 bool addressBytesFound;
                 do
                 {
                     addressBytesFound = false;
+                    mSizeOfUSBHeader = USB_HEADER_SIZE + receiveBufferData[USB_SIZE_POSITION];
                     if (receiveBufferIndex >= USB_HEADER_SIZE)
                     {
                         // Without 0x01 at the front, the whole buffer is dropped. The sixth error
@@ -210,8 +214,9 @@ namespace NORLANIA.HID
             {
                 lock (this)
                 {
-                    // Pulse wakes at most one thread already waiting, so a match that arrives
-                    // earlier is missed.
+                    // Pulse wakes at most one thread already waiting, so an earlier match is
+                    // recorded for the next wait.
+                    _pulsed = true;
                     System.Threading.Monitor.Pulse(this);
                 }
                 Console.WriteLine("pulse monitor tester");
@@ -236,7 +241,7 @@ namespace NORLANIA.HID
             {
                 try
                 {
-                    if (System.Threading.Monitor.Wait(this, timeout))
+                    if (_pulsed || System.Threading.Monitor.Wait(this, timeout))
                     {
                         if (callback != null) 
                             callback(LastResult);
