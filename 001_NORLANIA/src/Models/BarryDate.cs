@@ -21,12 +21,12 @@ namespace NORLANIA.Models
         }
 
         /// <summary>
-        /// Takes Unix seconds. The DateTime taken from DateTimeOffset has Unspecified kind and
+        /// Takes Unix seconds. The DateTime taken from DateTimeOffset has Utc kind and
         /// shows UTC clock time.
         /// </summary>
         public BarryDate(long unix_timestamp)
         {
-            Date = DateTimeOffset.FromUnixTimeSeconds(unix_timestamp).DateTime;
+            Date = DateTimeOffset.FromUnixTimeSeconds(unix_timestamp).UtcDateTime;
         }
 
 
