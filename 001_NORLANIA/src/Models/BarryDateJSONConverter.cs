@@ -28,7 +28,7 @@ namespace NORLANIA.Models {
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
             var v = (BarryDate)value;
-            string tmp = v.Date.ToString("yyyy-MM-ddTHH:mm:ssZ");
+            string tmp = v.Date.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ");
             writer.WriteValue(tmp);
         }
     }
