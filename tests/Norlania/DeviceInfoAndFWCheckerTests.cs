@@ -19,5 +19,14 @@ namespace Tests.Norlania
             Assert.False(DeviceInfoAndFWChecker.is_supported(Device(3, 99)));
             Assert.False(DeviceInfoAndFWChecker.is_supported(Device(4, 21)));
         }
+
+        // The device sends its version as major, minor, then the revision (little-endian).
+        [Fact]
+        public void VersionAsTheDeviceSendsItIsReadMajorFirst()
+        {
+            var version = new BarryVersion(new byte[] { 4, 20, 0xD2, 0x04, 0, 0 });
+            Assert.Equal(new BarryVersion(4, 20, 1234), version);
+            Assert.True(DeviceInfoAndFWChecker.is_supported(new Prilano2 { FirmwareVersionWithSVN = version }));
+        }
     }
 }

@@ -88,7 +88,7 @@ namespace NORLANIA.Models
             // return as svn revision
             int svn_ref = (int)br.ReadUInt32();
 
-            return new int[] { new_Minor, new_major, svn_ref };
+            return new int[] { new_major, new_Minor, svn_ref };
 
         }
 
@@ -144,7 +144,7 @@ namespace NORLANIA.Models
                 svn_ref = (int)br.ReadUInt32();
             }
 
-            return new int[] { new_Minor, new_major, svn_ref };
+            return new int[] { new_major, new_Minor, svn_ref };
         }
 
         private BarryVersion(string empty)
