@@ -41,6 +41,15 @@ namespace NORLANIA.Models
             }
         }
 
+        protected override void ClearItems()
+        {
+            foreach (T item in this)
+            {
+                ((INotifyPropertyChanged)item).PropertyChanged -= Device_PropertyChanged;
+            }
+            base.ClearItems();
+        }
+
         private void Device_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             T changedDevice = (T)sender;
