@@ -821,6 +821,7 @@ namespace NORLANIA.Models
             LastActivity = barry.LastActivity;
             Language = barry.Language;
             VoiceGuidance = barry.VoiceGuidance;
+            Owner = barry.Owner;
             ProSearch = barry.ProSearch;
             AudioGuidance = barry.AudioGuidance;
             FineSearchGuidance = barry.FineSearchGuidance;
