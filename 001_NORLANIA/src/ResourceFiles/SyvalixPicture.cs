@@ -53,7 +53,7 @@ namespace ResourceFiles
         /// </summary>
         public override ushort getSize()
         {
-            return (ushort)(4 + getRawImageDataLength(image.Width, image.Height));
+            return checked((ushort)(4 + getRawImageDataLength(image.Width, image.Height)));
         }
 
         public void setImage(Bitmap image)

@@ -92,7 +92,7 @@ namespace ResourceFiles
         /// </summary>
         public override ushort getSize()
         {
-            return (ushort)(6 + getRawImageDataLength(Image.Width, Image.Height) * frames.Count);
+            return checked((ushort)(6 + getRawImageDataLength(Image.Width, Image.Height) * frames.Count));
         }
 
 
