@@ -75,6 +75,7 @@ namespace NORLANIA.Server
                 while (attempt < MaxRetries)
                 {
                     attempt++;
+                    bool parsing = false;
 
                     try
                     {
@@ -110,8 +111,9 @@ namespace NORLANIA.Server
 
                                     SetResponseStatusbarIcon();
 
-                                    // Parsing runs inside the try, so an exception from it starts
-                                    // another attempt.
+                                    // Parsing runs inside the try, but an exception from it is
+                                    // passed to the caller instead of starting another attempt.
+                                    parsing = true;
                                     return HandleResponse(response, responseBody);
                                 }
                             }
@@ -121,13 +123,13 @@ namespace NORLANIA.Server
                     {
                         Console.WriteLine($"Request timed out (attempt {attempt}).");
                     }
-                    catch (System.Net.Http.HttpRequestException rex)
+                    catch (System.Net.Http.HttpRequestException rex) when (!parsing)
                     {
                         Console.WriteLine($"Unable to reach the server. This may be due to a network issue or the server being temporarily unavailable.");
                         Console.WriteLine($"Request failed (attempt {attempt}): {rex.Message}");
                         RequestControl.IsServerReachable = false;
                     }
-                    catch (Exception ex)
+                    catch (Exception ex) when (!parsing)
                     {
                         Console.WriteLine($"Request failed (attempt {attempt}): {ex.Message}");
                     }
