@@ -66,6 +66,7 @@ namespace NORLANIA.Server
                 _thread = new Thread(task_handler);
                 _thread.Name = "Command handler thread";
                 _thread.Priority = ThreadPriority.Normal;
+                _thread.IsBackground = true;
                 _thread.Start();
                 Console.WriteLine("Command handler thread started");
             }
