@@ -86,7 +86,7 @@ namespace NORLANIA.Stores
             timer.Enabled = false;
         }
 
-        public TestStepStore(ObservableCollection<TestStep> customTestSteps)
+        public TestStepStore(ObservableCollection<TestStep> customTestSteps) : this()
         {
             _list = customTestSteps;
             BindingOperations.EnableCollectionSynchronization(List, _lock);
