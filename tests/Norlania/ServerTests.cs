@@ -143,6 +143,8 @@ namespace Tests.Norlania
             Assert.True(await UpdateChecker.CheckForUpdate("1.5.0"));
             string target = Path.Combine(_updateFolder, "download");
             Directory.CreateDirectory(target);
+            // A setup left by an earlier, broken download is replaced, not reported as downloaded.
+            File.WriteAllBytes(Path.Combine(target, "setup_user.exe"), new byte[] { 9 });
             // versioninfo.json beside the program names a user installation, so the user setup downloads.
             Assert.True(await UpdateChecker.DownloadUpdate(target));
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(target, "setup_user.exe")));

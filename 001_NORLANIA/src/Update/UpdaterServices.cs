@@ -41,7 +41,14 @@ namespace NORLANIA.Update
         {
             if (File.Exists(destinationPath))
             {
-                return true;
+                try
+                {
+                    File.Delete(destinationPath);
+                }
+                catch (Exception deleteEx)
+                {
+                    Console.WriteLine($"Failed to delete existing file: {deleteEx.Message}");
+                }
             }
 
             bool downloadCompleted = false;
