@@ -22,14 +22,18 @@ namespace NORLANIA.Util
         // Convert a DateTime (assumed UTC) to Unix seconds
         public static long ToUnixTimeSeconds(DateTime utcDateTime)
         {
-            var dto = new DateTimeOffset(utcDateTime.ToUniversalTime());
+            var dto = new DateTimeOffset(utcDateTime.Kind == DateTimeKind.Unspecified
+                ? DateTime.SpecifyKind(utcDateTime, DateTimeKind.Utc)
+                : utcDateTime.ToUniversalTime());
             return dto.ToUnixTimeSeconds();
         }
 
         // Convert a DateTime (assumed UTC) to Unix milliseconds
         public static long ToUnixMilliseconds(DateTime utcDateTime)
         {
-            var dto = new DateTimeOffset(utcDateTime.ToUniversalTime());
+            var dto = new DateTimeOffset(utcDateTime.Kind == DateTimeKind.Unspecified
+                ? DateTime.SpecifyKind(utcDateTime, DateTimeKind.Utc)
+                : utcDateTime.ToUniversalTime());
             return dto.ToUnixTimeMilliseconds();
         }
 
