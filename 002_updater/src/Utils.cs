@@ -55,6 +55,7 @@ namespace updater
         static async Task download_file_async_noui(string uri, string tempFilePath) {
             var httpClient = new HttpClient();
             var response = await httpClient.GetAsync(new Uri(uri)).ConfigureAwait(false);
+            response.EnsureSuccessStatusCode();
             using(var fs = new FileStream(tempFilePath, FileMode.CreateNew)) {
                 await response.Content.CopyToAsync(fs);
             }
