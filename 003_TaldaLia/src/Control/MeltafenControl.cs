@@ -388,7 +388,10 @@ namespace TaldaLia.Control
             }
             foreach (Beacon beacon in this.activeBeaconList)
             {
-                beacon.TaskReadInformation.IntervalSpan = intervalSpan;
+                if (beacon.TaskReadInformation != null)
+                {
+                    beacon.TaskReadInformation.IntervalSpan = intervalSpan;
+                }
             }
         }
 
@@ -570,7 +573,7 @@ namespace TaldaLia.Control
                             TaskBeaconReadConfiguration task = new TaskBeaconReadConfiguration(beacon, Configuration.WLinkRegionDongle);
                             this.scheduler.Add(task);
                         }
-                        if (beacon.LastActivity == Beacon.LastActivities.Nothing)
+                        if (beacon.LastActivity == Beacon.LastActivities.ReadInformationError)
                         {
                             beacon.LastActivity = Beacon.LastActivities.Nothing;
                         }
@@ -982,11 +985,14 @@ namespace TaldaLia.Control
                             {
                                 this.scheduler.Add(new TaskBeaconActivateWLink(beacon1));
                             }
-                            beacon1.TaskReadInformation.StartTime = DateTime.Now.ToUniversalTime();
+                            if (beacon1.TaskReadInformation != null)
+                            {
+                                beacon1.TaskReadInformation.StartTime = DateTime.Now.ToUniversalTime();
+                            }
                         }
                         // On leaving Startup the information read is pulled forward so the new
                         // state is fetched at once.
-                        if (beacon1.Information.Mode == BeaconInformation.Modes.Startup && mode != BeaconInformation.Modes.Startup)
+                        if (beacon1.Information.Mode == BeaconInformation.Modes.Startup && mode != BeaconInformation.Modes.Startup && beacon1.TaskReadInformation != null)
                         {
                             beacon1.TaskReadInformation.StartTime = DateTime.Now.ToUniversalTime();
                         }
