@@ -860,7 +860,7 @@ namespace TaldaLia.Device
 			for (int i = 0; i < text.Length; i++)
 			{
 				char c = text[i];
-				for (int j = 0; j < 255; j++)
+				for (int j = 0; j < NumberOfDeviceCharacters; j++)
 				{
 					if (c == characters[j].UniCode)
 					{
@@ -901,7 +901,7 @@ namespace TaldaLia.Device
 		/// </summary>
 		public bool IsCharacterValid(ushort character)
 		{
-			for (int i = 0; i < 255; i++)
+			for (int i = 0; i < NumberOfDeviceCharacters; i++)
 			{
 				if (character == characters[i].UniCode)
 				{
@@ -1185,7 +1185,7 @@ namespace TaldaLia.Device
 			for (int j = 0; j < input.Length; j++)
 			{
 				char c = input[j];
-				for (int k = 0; k < 255; k++)
+				for (int k = 0; k < NumberOfDeviceCharacters; k++)
 				{
 					if (c == characters[k].UniCode)
 					{
