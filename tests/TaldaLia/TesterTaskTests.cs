@@ -76,6 +76,24 @@ namespace Tests.TaldaLia
             Assert.Equal(passes ? BeaconFunctionTestResult.TestResults.Passed : BeaconFunctionTestResult.TestResults.Failed, result.Current);
         }
 
+        // The light sensor part: the tester's ambient reading is judged against the environment
+        // limits, and the beacon's free minus covered reading against the delta limits.
+        [Fact]
+        public void LightSensorJudgesTheTestersAmbientReadingAgainstTheEnvironmentLimits()
+        {
+            Setup.Init();
+            var result = new BeaconFunctionTestResult(new Dongle(), new Tester());
+            result.actualLimits = new LimitSet { LightSensorEnvironmentValueMin = 100, LightSensorEnvironmentValueMax = 500, LightSensorDeltaValueMin = 200, LightSensorDeltaValueMax = 2000 };
+            result.LightSensorEnvironmentValue = 300;
+            result.LightSensorFreeValue = 1000;
+            result.LightSensorCoveredValue = 100;
+            Assert.Equal(BeaconFunctionTestResult.TestResults.Passed, result.LightSensor);
+
+            result.LightSensorEnvironmentValue = 600;
+            result.LightSensorCoveredValue = 100;
+            Assert.Equal(BeaconFunctionTestResult.TestResults.Failed, result.LightSensor);
+        }
+
         // A plain tester image: the BUP header with the image size it claims, then the image.
         private static string WriteTup(uint imageSize, int imageBytes)
         {

@@ -1281,8 +1281,8 @@ namespace TaldaLia.Device
         {
             get
             {
-                if (lightSensorFreeValue <= actualLimits.LightSensorEnvironmentValueMax &&
-                        lightSensorFreeValue >= actualLimits.LightSensorEnvironmentValueMin)
+                if (lightSensorEnvironmentValue <= actualLimits.LightSensorEnvironmentValueMax &&
+                        lightSensorEnvironmentValue >= actualLimits.LightSensorEnvironmentValueMin)
                 {
                     return true;
                 }
