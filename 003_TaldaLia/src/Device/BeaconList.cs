@@ -969,14 +969,15 @@ namespace TaldaLia.Device
 		/// <summary>
 		/// Creates a shallow copy of the list.
 		/// </summary>
-		/// <see cref="System.Object.MemberwiseClone"/>
 		/// <returns></returns>
 		public object Clone()
 		{
-			BeaconList cloned = new BeaconList();
-			// The result is a MemberwiseClone of this list; the instance made on the line above is
-			// discarded.
-			cloned = (BeaconList)this.MemberwiseClone();
+			BeaconList cloned = new BeaconList( ManageBeaconIndices );
+			// The copy gets its own storage and subscribers; the beacons themselves are shared.
+			cloned.filter = filter;
+			cloned.AddRange( this );
+			foreach ( Beacon beacon in cloned )
+				beacon.ChangedEvent += cloned.beaconChangedDelegate;
 			return cloned;
 		}
 	}
