@@ -26,7 +26,7 @@ namespace TaldaLia.FTDI
       FtdiWrapper.FT_STATUS retVal = FtdiWrapper.FT_STATUS.FT_OTHER_ERROR;
       unsafe
       {
-        byte[] descBytes = (new System.Text.ASCIIEncoding()).GetBytes(DEVICE_DESCRIPTION);
+        byte[] descBytes = (new System.Text.ASCIIEncoding()).GetBytes(DEVICE_DESCRIPTION + "\0");
         fixed (byte* descriptorC = descBytes)
         {
           // Flag 2 opens by description; the description is passed as ASCII bytes.
