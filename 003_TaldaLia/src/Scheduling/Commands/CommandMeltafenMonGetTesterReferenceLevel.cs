@@ -10,6 +10,7 @@ namespace TaldaLia.Scheduling.Commands
     class CommandMeltafenMonGetTesterReferenceLevel : CommandMeltafenMon
     {
         private int antenna;
+        private UInt32 requestedParameterId;
         public UInt16 AntennaValue { get; private set; }
 
         /// <summary>
@@ -36,6 +37,7 @@ namespace TaldaLia.Scheduling.Commands
             }
 
             ByteArrayHelper.WriteUInt32LittleEndian(Convert.ToUInt32(parameterIndex), parameter, 0);
+            requestedParameterId = Convert.ToUInt32(parameterIndex);
 
             return SendMeltafenMon(ReceiverMacAdr, MeltafenMonProtocol.NBVMON_COMMAND.TC_PARAMETER_READ, parameter);
         }
@@ -53,8 +55,14 @@ namespace TaldaLia.Scheduling.Commands
                 return false;
             }
 
-            // Any parameter-read reply is accepted here without comparing the echoed id. The level
+            // Only a parameter-read reply whose echoed id matches the request is accepted. The level
             // is big-endian, while the id is little-endian, so bytes 0x01 0x2C give 300.
+            if (parameter.Length < 4 ||
+                ByteArrayHelper.ReadUInt32LittleEndian(parameter, 0) != requestedParameterId)
+            {
+                return false;
+            }
+
             AntennaValue = ByteArrayHelper.ReadUInt16BigEndian(parameter, 4);
 
             commandResult = Result.Success;
