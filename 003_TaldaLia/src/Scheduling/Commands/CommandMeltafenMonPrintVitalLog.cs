@@ -59,8 +59,8 @@ namespace TaldaLia.Scheduling.Commands
 				Device.BeaconVitalLog beaconVitalLog = new Device.BeaconVitalLog(
 					new TimeSpan(0, 0, 
 					(int) BitConverter.ToUInt32(parameter, 0) ),
-					new TimeSpan(0, (int) nr_quiet_seconds, 0),
-					new TimeSpan(0, (int) nr_life_seconds, 0),
+					new TimeSpan(0, 0, (int) nr_quiet_seconds),
+					new TimeSpan(0, 0, (int) nr_life_seconds),
 					nr_timer_on_seconds);
 
 				// falls nur ein platzhalter mitgesendet worden ist, d.h. bei BHU-Beacons.
