@@ -220,6 +220,10 @@ namespace TaldaLia.Scheduling.Tasks
             result = ExecuteCommand(cmd2, 2000, 1);
             if (result != Result.Success)
             {
+                if (this.wlinkRegion == DongleConfig.WlinkMacs.RegionUs)
+                {
+                    ExecuteDongleModeUSNormal();
+                }
                 return result;
             }
 
@@ -258,6 +262,10 @@ namespace TaldaLia.Scheduling.Tasks
                 result = ExecuteCommand(cmd2, 2000, 1);
                 if (result != Result.Success)
                 {
+                    if (this.wlinkRegion == DongleConfig.WlinkMacs.RegionUs)
+                    {
+                        ExecuteDongleModeUSNormal();
+                    }
                     return result;
                 }
             }
