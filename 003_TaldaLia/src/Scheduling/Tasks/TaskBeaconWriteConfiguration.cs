@@ -234,7 +234,14 @@ namespace TaldaLia.Scheduling.Tasks
                 {
                     // These menus are also gated by the device's version. One that fails its check
                     // is skipped with continue and is not reported as a failure.
-                    if (menu == BeaconConfig.Menus.ShowMenuProCheck)
+                    if (menu == BeaconConfig.Menus.ShowMenuGroupTest)
+                    {
+                        if (!CheckVersion(ShowMenuGroupTestRequiredMajorVersion, ShowMenuGroupTestRequiredMinorVersion))
+                        {
+                            continue;
+                        }
+                    }
+                    else if (menu == BeaconConfig.Menus.ShowMenuProCheck)
                     {
                         if (!Beacon.CheckReadParameterShowMenuProCheck(Target.Information.SwVersion))
                         {
