@@ -57,6 +57,10 @@ namespace TaldaLia.Scheduling.Tasks
                 HidWrapper.Instance().Connect();
                 result = this.ExecuteCommand(command1, 1000, 1);
             }
+            if (result != Result.Success)
+            {
+                return result;
+            }
             this.codeSizePerMessage = command1.CodeBytesPerMessage;
             this.flashStartAddress = command1.FlashAreaStartAddress;
             // The image length comes from the firmware header, not from the length of the code
