@@ -52,6 +52,10 @@ namespace TaldaLia.Scheduling.Tasks
                 HidWrapper.Instance().ConnectTester();
                 result = this.ExecuteCommand(command1, 1000, 1);
             }
+            if (result != Result.Success)
+            {
+                return result;
+            }
 
             this.codeSizePerMessage = command1.CodeBytesPerMessage;
             this.flashStartAddress = command1.FlashAreaStartAddress;
