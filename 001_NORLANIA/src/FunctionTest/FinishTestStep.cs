@@ -86,7 +86,7 @@ namespace NORLANIA.FunctionTest
                     // The icon only changes when the viewer started without an exception.
                     Process.Start(path);
 
-                    // AFT-405: Replace clock icon with a green tick to symbolize the test is finished.
+                    // Replace clock icon with a green tick to symbolize the test is finished.
                     _testStepStore.ActiveTestStep.Icon = "check_circle";
                     _testStepStore.ActiveTestStep.IconColor = Application.Current.Resources["FlatNephritis"] as System.Windows.Media.SolidColorBrush;
                 }

@@ -99,7 +99,7 @@ namespace NORLANIA.FunctionTest
                 }
                 _testStepStore.StopButtonClicked();
 
-                // AFT-374 Workaround for sending tester into non INTERFLEX device - The state of the testStep mustn't be changed to failed, else the testStepViewEvent won't trigger
+                // Workaround for sending tester into non INTERFLEX device - The state of the testStep mustn't be changed to failed, else the testStepViewEvent won't trigger
                 if (State != TestState.ABORTED)
                 {
                     State = TestState.FAILED;
