@@ -160,18 +160,18 @@ public override void Execute()
 
         public override void Execute()
         {
-            IProtocol protocol = (IProtocol) ProtocolDongle.Instance;
+            IProtocol protocol = ProtocolDongle.Instance;
             Console.WriteLine("SYVALIXCommand TestAntennas");
-            protocol.SetPulseRule((Func<byte[], bool>) (received =>
+            protocol.SetPulseRule(received =>
             {
                 // Array.Copy throws ArgumentException when the received frame is shorter than the
                 // rule, so a short frame raises inside the rule instead of returning false. Every
                 // command below matches the same way.
                 int length = TestAntennasCommand.testAntennasRule.Length;
                 byte[] destinationArray = new byte[length];
-                Array.Copy((Array) received, 0, (Array) destinationArray, 0, length);
-                return Enumerable.SequenceEqual<byte>((IEnumerable<byte>) destinationArray, (IEnumerable<byte>) TestAntennasCommand.testAntennasRule);
-            }));
+                Array.Copy(received, 0, destinationArray, 0, length);
+                return Enumerable.SequenceEqual<byte>(destinationArray, TestAntennasCommand.testAntennasRule);
+            });
             if (!protocol.Send(Protocol.USB_PROTOCOL.PROTOCOL_DONGLE_CONTR_IN, TestAntennasCommand.testAntennasByteArray, (byte) TestAntennasCommand.testAntennasByteArray.Length))
             {
                 // The pulse rule is cleared again when nothing was sent, and Result stays null.
@@ -179,7 +179,7 @@ public override void Execute()
                 Console.WriteLine("Command could not be send. - " + this.ToString());
             }
             else
-                protocol.WaitForReceive(3000, (Action<byte[]>) (data => this.Result = data));
+                protocol.WaitForReceive(3000, data => this.Result = data);
         }
 
         /// <summary>
@@ -256,22 +256,22 @@ public override void Execute()
 
         public override void Execute()
         {
-            IProtocol protocol = (IProtocol) ProtocolDongle.Instance;
+            IProtocol protocol = ProtocolDongle.Instance;
             Console.WriteLine("SYVALIXCommand BatteryData");
-            protocol.SetPulseRule((Func<byte[], bool>) (received =>
+            protocol.SetPulseRule(received =>
             {
                 int length = ReadBatteryDataCommand.readBatteryDataRule.Length;
                 byte[] destinationArray = new byte[length];
-                Array.Copy((Array) received, 0, (Array) destinationArray, 0, length);
-                return Enumerable.SequenceEqual<byte>((IEnumerable<byte>) destinationArray, (IEnumerable<byte>) ReadBatteryDataCommand.readBatteryDataRule);
-            }));
+                Array.Copy(received, 0, destinationArray, 0, length);
+                return Enumerable.SequenceEqual<byte>(destinationArray, ReadBatteryDataCommand.readBatteryDataRule);
+            });
             if (!protocol.Send(Protocol.USB_PROTOCOL.PROTOCOL_DONGLE_CONTR_IN, ReadBatteryDataCommand.readBatteryDataByteArray, (byte) ReadBatteryDataCommand.readBatteryDataByteArray.Length))
             {
                 protocol.ResetPulseRule();
                 Console.WriteLine("Command could not be send. - " + this.ToString());
             }
             else
-                protocol.WaitForReceive(3000, (Action<byte[]>) (data => this.Result = data));
+                protocol.WaitForReceive(3000, data => this.Result = data);
         }
 
         public ushort Read()
@@ -389,7 +389,7 @@ public override void Execute()
 
         public override void Execute()
         {
-            IProtocol protocol = (IProtocol) ProtocolDongle.Instance;
+            IProtocol protocol = ProtocolDongle.Instance;
             // The source byte is written at Execute time rather than in the constructor, so each
             // instance sends its own source even though both arrays are static. The rule's byte 2
             // then only matches a response for that same source.
@@ -397,13 +397,13 @@ public override void Execute()
             GetAdcValueCommand.getAdcValueByteArray[2] = this._adc_source;
             Console.WriteLine("");
             // *** 1. command [GetAdcValue], set wait receive answer [IN] ***
-            protocol.SetPulseRule((Func<byte[], bool>) (received =>
+            protocol.SetPulseRule(received =>
             {
                 int length = GetAdcValueCommand.getAdcValueRule.Length;
                 byte[] destinationArray = new byte[length];
-                Array.Copy((Array) received, 0, (Array) destinationArray, 0, length);
-                return Enumerable.SequenceEqual<byte>((IEnumerable<byte>) destinationArray, (IEnumerable<byte>) GetAdcValueCommand.getAdcValueRule);
-            }));
+                Array.Copy(received, 0, destinationArray, 0, length);
+                return Enumerable.SequenceEqual<byte>(destinationArray, GetAdcValueCommand.getAdcValueRule);
+            });
             // *** 2. send command request[GetAdcValue] ***
             if (!protocol.Send(Protocol.USB_PROTOCOL.PROTOCOL_DONGLE_CONTR_IN, GetAdcValueCommand.getAdcValueByteArray, (byte) GetAdcValueCommand.getAdcValueByteArray.Length))
             {
@@ -412,7 +412,7 @@ public override void Execute()
             }
             else
                 // *** 3. Wait Receive answer [IN] ***
-                protocol.WaitForReceive(3000, (Action<byte[]>) (data => this.Result = data));
+                protocol.WaitForReceive(3000, data => this.Result = data);
         }
 
         public static ushort Transmit(byte adc_source)
@@ -504,22 +504,22 @@ public override void Execute()
 
         public override void Execute()
         {
-            IProtocol protocol = (IProtocol) ProtocolDongle.Instance;
+            IProtocol protocol = ProtocolDongle.Instance;
             Console.WriteLine("SYVALIXCommand ReadSelfTest");
-            protocol.SetPulseRule((Func<byte[], bool>) (received =>
+            protocol.SetPulseRule(received =>
             {
                 int length = ReadSelfTestCommand.selfTestRule.Length - 2;
                 byte[] destinationArray = new byte[length];
-                Array.Copy((Array) received, 0, (Array) destinationArray, 0, length);
-                return Enumerable.SequenceEqual<byte>((IEnumerable<byte>) destinationArray, ReadSelfTestCommand.selfTestRule.Take(length));
-            }));
+                Array.Copy(received, 0, destinationArray, 0, length);
+                return Enumerable.SequenceEqual<byte>(destinationArray, ReadSelfTestCommand.selfTestRule.Take(length));
+            });
             if (!protocol.Send(Protocol.USB_PROTOCOL.PROTOCOL_DONGLE_CONTR_IN, ReadSelfTestCommand.selfTestByteArray, (byte) ReadSelfTestCommand.selfTestByteArray.Length))
             {
                 protocol.ResetPulseRule();
                 Console.WriteLine("Command could not be send. - " + this.ToString());
             }
             else
-                protocol.WaitForReceive(3000, (Action<byte[]>) (data => this.Result = data));
+                protocol.WaitForReceive(3000, data => this.Result = data);
         }
 
         public bool Read()
@@ -527,7 +527,7 @@ public override void Execute()
             ReadSelfTestCommand readSelfTestCommand = new ReadSelfTestCommand();
             readSelfTestCommand.Execute();
             // Read returns true only when both status bytes at offsets 2 and 3 are zero.
-            return (int) readSelfTestCommand.Result[2] == 0 && (int) readSelfTestCommand.Result[3] == 0;
+            return readSelfTestCommand.Result[2] == 0 && readSelfTestCommand.Result[3] == 0;
         }
     }
     
@@ -739,22 +739,22 @@ public class SetLCDIllumCommand : ProtocolCommandBase
 
         public override void Execute()
         {
-            IProtocol protocol = (IProtocol) ProtocolDongle.Instance;
+            IProtocol protocol = ProtocolDongle.Instance;
             Console.WriteLine("SYVALIXCommand SetTransmissionMode");
-            protocol.SetPulseRule((Func<byte[], bool>) (received =>
+            protocol.SetPulseRule(received =>
             {
                 int length = SetTransmissionModeCommand.transmissionModeRule.Length;
                 byte[] destinationArray = new byte[length];
-                Array.Copy((Array) received, 0, (Array) destinationArray, 0, length);
-                return Enumerable.SequenceEqual<byte>((IEnumerable<byte>) destinationArray, (IEnumerable<byte>) SetTransmissionModeCommand.transmissionModeRule);
-            }));
+                Array.Copy(received, 0, destinationArray, 0, length);
+                return Enumerable.SequenceEqual<byte>(destinationArray, SetTransmissionModeCommand.transmissionModeRule);
+            });
             if (!protocol.Send(Protocol.USB_PROTOCOL.PROTOCOL_DONGLE_CONTR_IN, SetTransmissionModeCommand.transmissionModeByteArray, (byte) SetTransmissionModeCommand.transmissionModeByteArray.Length))
             {
                 protocol.ResetPulseRule();
                 Console.WriteLine("Command could not be send. - " + this.ToString());
             }
             else
-                protocol.WaitForReceive(3000, (Action<byte[]>) (data => this.Result = data));
+                protocol.WaitForReceive(3000, data => this.Result = data);
         }
     }
 
@@ -792,15 +792,15 @@ public class SetLCDIllumCommand : ProtocolCommandBase
 
         public override void Execute()
         {
-            IProtocol protocol = (IProtocol) ProtocolDongle.Instance;
+            IProtocol protocol = ProtocolDongle.Instance;
             Console.WriteLine("SYVALIXCommand CheckButtonCommand");
-            protocol.SetPulseRule((Func<byte[], bool>) (received =>
+            protocol.SetPulseRule(received =>
             {
                 int length = CheckButtonCommand.checkButtonRule.Length;
                 byte[] destinationArray = new byte[length];
-                Array.Copy((Array) received, 0, (Array) destinationArray, 0, length);
-                return Enumerable.SequenceEqual<byte>((IEnumerable<byte>) destinationArray, (IEnumerable<byte>) CheckButtonCommand.checkButtonRule);
-            }));
+                Array.Copy(received, 0, destinationArray, 0, length);
+                return Enumerable.SequenceEqual<byte>(destinationArray, CheckButtonCommand.checkButtonRule);
+            });
             Console.WriteLine("SYVALIXCommand CheckButtonCommand SEND");
             if (!protocol.Send(Protocol.USB_PROTOCOL.PROTOCOL_DONGLE_CONTR_IN, CheckButtonCommand.checkButtonByteArray, (byte) CheckButtonCommand.checkButtonByteArray.Length))
             {
@@ -810,7 +810,7 @@ public class SetLCDIllumCommand : ProtocolCommandBase
             else
             {
                 // This waits 10.5 seconds, longer than the 3 seconds used by the other commands.
-                protocol.WaitForReceive(10500, (Action<byte[]>) (data => this.Result = data));
+                protocol.WaitForReceive(10500, data => this.Result = data);
                 Console.WriteLine("SYVALIXCommand CheckButtonCommand SUCCESS");
             }
         }
@@ -840,17 +840,17 @@ public class SetLCDIllumCommand : ProtocolCommandBase
 
         public override void Execute()
         {
-            IProtocol protocol = (IProtocol) ProtocolDongle.Instance;
+            IProtocol protocol = ProtocolDongle.Instance;
             // The rule accepts any frame, so the first response ends the wait, and the null
             // callback discards it.
-            protocol.SetPulseRule((Func<byte[], bool>) (received => true));
+            protocol.SetPulseRule(received => true);
             if (!protocol.Send(Protocol.USB_PROTOCOL.PROTOCOL_DONGLE_CONTR_IN, MakeBeepCommand.makeBeepByteArray, (byte) MakeBeepCommand.makeBeepByteArray.Length))
             {
                 protocol.ResetPulseRule();
                 Console.WriteLine("Command could not be send. - " + this.ToString());
             }
             else
-                protocol.WaitForReceive(3900, (Action<byte[]>) null);
+                protocol.WaitForReceive(3900, null);
         }
     }
 }
