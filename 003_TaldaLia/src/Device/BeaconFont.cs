@@ -855,20 +855,19 @@ namespace TaldaLia.Device
 		/// </summary>
 		private bool IsOwnerTextLineValid(string input)
 		{
-			int num = 0;
-			string text = input;
-			for (int i = 0; i < text.Length; i++)
+			int width = 0;
+			for (int i = 0; i < input.Length; i++)
 			{
-				char c = text[i];
+				char c = input[i];
 				for (int j = 0; j < NumberOfDeviceCharacters; j++)
 				{
 					if (c == characters[j].UniCode)
 					{
-						num += characters[j].Width;
+						width += characters[j].Width;
 					}
 				}
 			}
-			return num <= 120;
+			return width <= 120;
 		}
 
 		/// <summary>
@@ -878,21 +877,21 @@ namespace TaldaLia.Device
 		/// </summary>
 		private int GetNumberOfNewlines(string input, string newLine)
 		{
-			int num = 0;
+			int count = 0;
 			for (int i = 0; i < input.Length; i++)
 			{
 				try
 				{
 					if (input.Substring(i, newLine.Length) == newLine)
 					{
-						num++;
+						count++;
 					}
 				}
 				catch
 				{
 				}
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -938,134 +937,134 @@ namespace TaldaLia.Device
 		/// </summary>
 		public string WrapOwnerText(string inputString, int cursorPosition, ref int cursorOffset)
 		{
-			// num counts the breaks written to the output. The caret position is in output
-			// coordinates, so 2 * num is added to text2 indexes to step over those breaks.
-			int num = 0;
-			string text = "";
+			// breaksWritten counts the breaks written to the output. The caret position is in output
+			// coordinates, so 2 * breaksWritten is added to flatText indexes to step over those breaks.
+			int breaksWritten = 0;
+			string output = "";
 			// Both "\r" and "\n" are removed, so wraps added by an earlier call are dropped and
 			// rebuilt rather than piling up.
-			string text2 = inputString.Replace("\r", "");
-			text2 = text2.Replace("\n", "");
+			string flatText = inputString.Replace("\r", "");
+			flatText = flatText.Replace("\n", "");
 			// Number of breaks already in the input, assuming each one is a "\r\n" pair. For the
-			// caret, a break only counts as new once num passes this count.
-			int num2 = (inputString.Length - text2.Length) / 2;
-			// num3 is the index in text2 where the current line starts.
-			int num3 = 0;
-			// num4 is the index just after the last wrapping character seen, or the line start if
+			// caret, a break only counts as new once breaksWritten passes this count.
+			int breaksInInput = (inputString.Length - flatText.Length) / 2;
+			// lineStart is the index in flatText where the current line starts.
+			int lineStart = 0;
+			// breakPoint is the index just after the last wrapping character seen, or the line start if
 			// there is none.
-			int num4 = 0;
-			// i is the exclusive end of the candidate line text2[num3..i). With the default table,
+			int breakPoint = 0;
+			// i is the exclusive end of the candidate line flatText[lineStart..i). With the default table,
 			// ten "m" (16 pixels each) give "mmmmmmm", a break, then "mmm". Seven make 112 pixels
 			// and the eighth would make 128.
-			for (int i = 1; i <= text2.Length; i++)
+			for (int i = 1; i <= flatText.Length; i++)
 			{
-				if (" -,;".IndexOf(text2.Substring(i - 1, 1)) != -1)
+				if (" -,;".IndexOf(flatText.Substring(i - 1, 1)) != -1)
 				{
 					// The break point sits after the wrapping character, so that character stays
 					// at the end of the line.
-					num4 = i;
+					breakPoint = i;
 				}
 				// The line is measured again from its start each time, so the first character that
 				// takes it past 120 pixels triggers the wrap.
-				if (!this.IsOwnerTextLineValid(text2.Substring(num3, i - num3)))
+				if (!this.IsOwnerTextLineValid(flatText.Substring(lineStart, i - lineStart)))
 				{
 					// The word after the break point runs up to the next wrapping character at or
-					// after num4. If there is none, IndexOfAny gives -1 and num5 falls back to
-					// num4, so the word tested below is empty and fits.
-					int num5 = text2.IndexOfAny(" -,;".ToCharArray(), num4);
-					if (num5 < num4)
+					// after breakPoint. If there is none, IndexOfAny gives -1 and wordEnd falls back to
+					// breakPoint, so the word tested below is empty and fits.
+					int wordEnd = flatText.IndexOfAny(" -,;".ToCharArray(), breakPoint);
+					if (wordEnd < breakPoint)
 					{
-						num5 = num4;
+						wordEnd = breakPoint;
 					}
 					// Breaks at the word boundary only when a wrapping character lies inside this
 					// line and the following word fits by itself. Otherwise the line is split at
 					// the overflow point.
-					if (num4 > num3 && this.IsOwnerTextLineValid(text2.Substring(num4, num5 - num4)))
+					if (breakPoint > lineStart && this.IsOwnerTextLineValid(flatText.Substring(breakPoint, wordEnd - breakPoint)))
 					{
-						text += text2.Substring(num3, num4 - num3);
-						text += Environment.NewLine;
+						output += flatText.Substring(lineStart, breakPoint - lineStart);
+						output += Environment.NewLine;
 						// The caret moves past the new break only if it is at or after the break
 						// and this break goes beyond those already in the input.
-						if (cursorPosition >= num4 + 2 * num && num + 1 > num2)
+						if (cursorPosition >= breakPoint + 2 * breaksWritten && breaksWritten + 1 > breaksInInput)
 						{
 							cursorOffset = 2;
 						}
-						num++;
-						num3 = num4;
+						breaksWritten++;
+						lineStart = breakPoint;
 					}
-					else if (i < text2.Length - 1 && text2.Substring(i - 1, 1) == "�")
+					else if (i < flatText.Length - 1 && flatText.Substring(i - 1, 1) == "�")
 					{
 						// The line is too wide and its last character is the application newline
 						// marker. The marker stays on this line and the next line starts right
 						// after it.
-						text += text2.Substring(num3, i - num3);
-						if (i <= text2.Length - 1)
+						output += flatText.Substring(lineStart, i - lineStart);
+						if (i <= flatText.Length - 1)
 						{
-							text += Environment.NewLine;
-							num++;
+							output += Environment.NewLine;
+							breaksWritten++;
 						}
 						// After the increment, i - 1 is the index just past the marker, where the
 						// next line starts.
 						i++;
-						num3 = i - 1;
-						num4 = num3;
+						lineStart = i - 1;
+						breakPoint = lineStart;
 					}
 					else
 					{
 						// Hard break. Every character but the one that overflowed goes on this
 						// line, and that character starts the next line.
-						text += text2.Substring(num3, i - num3 - 1);
-						if (i <= text2.Length)
+						output += flatText.Substring(lineStart, i - lineStart - 1);
+						if (i <= flatText.Length)
 						{
-							text += Environment.NewLine;
-							if (cursorPosition == i + 2 * num)
+							output += Environment.NewLine;
+							if (cursorPosition == i + 2 * breaksWritten)
 							{
 								cursorOffset = 2;
 							}
-							num++;
+							breaksWritten++;
 						}
-						num3 = i - 1;
-						num4 = num3;
+						lineStart = i - 1;
+						breakPoint = lineStart;
 					}
 				}
-				else if (text2.Substring(i - 1, 1) == "�")
+				else if (flatText.Substring(i - 1, 1) == "�")
 				{
 					// A marker inside a line that still fits ends the line there, with the marker
 					// included.
-					text += text2.Substring(num3, i - num3);
-					text += Environment.NewLine;
-					if (cursorPosition == i + 2 * num)
+					output += flatText.Substring(lineStart, i - lineStart);
+					output += Environment.NewLine;
+					if (cursorPosition == i + 2 * breaksWritten)
 					{
 						cursorOffset = 2;
 					}
-					num++;
-					num3 = i;
-					num4 = num3;
+					breaksWritten++;
+					lineStart = i;
+					breakPoint = lineStart;
 				}
 			}
 			// This is the remainder after the last break. If it is too wide, characters are
 			// dropped from its end until it fits. Everything dropped goes on one more line without
 			// being measured again. An empty remainder has width 0 and passes at once.
-			int j = text2.Length - num3;
-			bool flag = false;
-			while (!this.IsOwnerTextLineValid(text2.Substring(num3, j)))
+			int j = flatText.Length - lineStart;
+			bool overflowed = false;
+			while (!this.IsOwnerTextLineValid(flatText.Substring(lineStart, j)))
 			{
-				flag = true;
+				overflowed = true;
 				j--;
 			}
-			text += text2.Substring(num3, j);
-			if (flag)
+			output += flatText.Substring(lineStart, j);
+			if (overflowed)
 			{
-				text = text + Environment.NewLine + text2.Substring(num3 + j);
+				output = output + Environment.NewLine + flatText.Substring(lineStart + j);
 			}
 			// Seven or more breaks already make eight lines, so a trailing break that would start
 			// a further empty line is removed. The text then holds at least 14 characters, so
 			// taking the last two cannot throw.
-			if (num > 6 && text.Substring(text.Length - 2) == Environment.NewLine)
+			if (breaksWritten > 6 && output.Substring(output.Length - 2) == Environment.NewLine)
 			{
-				text = text.Substring(0, text.Length - 2);
+				output = output.Substring(0, output.Length - 2);
 			}
-			return text;
+			return output;
 		}
 
 		/// <summary>
@@ -1119,8 +1118,8 @@ namespace TaldaLia.Device
 		/// </summary>
 		public string ConvertToTextBoxString(string input)
 		{
-			int num = 0;
-			input = this.WrapOwnerText(input.Replace("\n", "�" + Environment.NewLine), 0, ref num);
+			int cursorOffset = 0;
+			input = this.WrapOwnerText(input.Replace("\n", "�" + Environment.NewLine), 0, ref cursorOffset);
 			// Keeps at most 6 breaks, which is 7 lines, by cutting the text at its last break
 			// until it fits. Everything from that break on is lost. Example: 8 short device lines
 			// give 7 breaks, and the eighth line is dropped.
@@ -1161,7 +1160,7 @@ namespace TaldaLia.Device
 				}
 				// Bytes map through the table, not by value. In CHARSET_ISO8859_2, byte 33 reads
 				// as code 32.
-				ushort uniCode = BeaconFont.characters[(int)input[i]].UniCode;
+				ushort uniCode = BeaconFont.characters[input[i]].UniCode;
 				text += Convert.ToChar(uniCode).ToString();
 			}
 			return text;
