@@ -203,18 +203,18 @@ namespace NORLANIA.Stores
         {
             if (ActiveTestStep is FinishTestStep)
                 return;
-            int num = _list.IndexOf(ActiveTestStep) + 1;
-            while (num < _list.Count)
+            int index = _list.IndexOf(ActiveTestStep) + 1;
+            while (index < _list.Count)
             {
-                // num only moves on when a step is kept, because RemoveAt shifts the following
+                // index only moves on when a step is kept, because RemoveAt shifts the following
                 // steps down into the same index.
-                if (_list[num] is FinishingTestSteps)
+                if (_list[index] is FinishingTestSteps)
                 {
-                    num++;
+                    index++;
                 }
                 else
                 {
-                    _list.RemoveAt(num);
+                    _list.RemoveAt(index);
                 }
             }
             CheckManualEnterSerialnumberNeeded();
@@ -272,17 +272,17 @@ namespace NORLANIA.Stores
         /// </summary>
         private void TestStateMachineAdvanceTestStep()
         {
-            int num = 0;
+            int nextIndex = 0;
             if (ActiveTestStep != null)
             {
                 teststep_deactivate();
-                // IndexOf returns -1 for a step no longer in the list, which makes num 0 and
+                // IndexOf returns -1 for a step no longer in the list, which makes nextIndex 0 and
                 // restarts from the first step.
-                num = _list.IndexOf(ActiveTestStep) + 1;
+                nextIndex = _list.IndexOf(ActiveTestStep) + 1;
             }
-            if (List.Count > num)
+            if (List.Count > nextIndex)
             {
-                ActiveTestStep = _list[num];
+                ActiveTestStep = _list[nextIndex];
                 teststep_activate();
             }
             else

@@ -56,14 +56,13 @@ namespace NORLANIA.HID.Commands
         /// </summary>
         public uint Read()
         {
-            uint num = 0u;
             byte[] array = new byte[4];
             GetFrequency457Command getFrequency457Command = new GetFrequency457Command();
             getFrequency457Command.Execute();
             Array.Copy(getFrequency457Command.Result, 5, array, 0, 4);
-            num = BitConverter.ToUInt32(array, 0);
-            Console.WriteLine("Frequency: " + num);
-            return num;
+            uint frequency = BitConverter.ToUInt32(array, 0);
+            Console.WriteLine("Frequency: " + frequency);
+            return frequency;
         }
     }
 }

@@ -20,7 +20,7 @@ namespace NORLANIA.HID.Commands
         public override void Execute()
         {
             Console.WriteLine("Transmit frequency...");
-            int num = 0;
+            int pass = 0;
             var average = new Average(0);
             // Runs up to three passes. The Average persists across passes, so the loop stops after
             // any pass that brings the total to at least two nonzero readings.
@@ -57,19 +57,19 @@ namespace NORLANIA.HID.Commands
                 for (int i = 0; i < 20; i++)
                 {
                     var getFrequency457Command = new GetFrequency457Command();
-                    uint num2 = getFrequency457Command.Read();
+                    uint frequency = getFrequency457Command.Read();
                     // Zero readings are skipped and do not count toward Counter.
-                    if (num2 > 0)
+                    if (frequency > 0)
                     {
-                        average.push(num2);
+                        average.push(frequency);
                     }
 
                     var delayCommand5 = new DelayCommand(300);
                     delayCommand5.Execute();
                 }
-                num++;
+                pass++;
             }
-            while (num < 3 && average.Counter < 2);
+            while (pass < 3 && average.Counter < 2);
 
             // With no readings the value becomes 0, which is then checked against the limits like
             // any other value.

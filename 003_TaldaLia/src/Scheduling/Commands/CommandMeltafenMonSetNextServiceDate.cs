@@ -28,21 +28,21 @@ namespace TaldaLia.Scheduling.Commands
             value[0] = (byte)par;
 
             // Each digit is offset by 0x30, the ASCII '0', so 5 March 2031 becomes "05032031".
-            int num=beaconNextServiceDate.Day;
-            value[4] = (byte)((num / 10) + 0x30);
-            value[5] = (byte)((num % 10) + 0x30);
+            int datePart=beaconNextServiceDate.Day;
+            value[4] = (byte)((datePart / 10) + 0x30);
+            value[5] = (byte)((datePart % 10) + 0x30);
 
-            num=beaconNextServiceDate.Month;
-            value[6] = (byte)((num / 10)+ 0x30);
-            value[7] = (byte)((num % 10)+ 0x30);
+            datePart=beaconNextServiceDate.Month;
+            value[6] = (byte)((datePart / 10)+ 0x30);
+            value[7] = (byte)((datePart % 10)+ 0x30);
 
             // DateTime years run from 1 to 9999, so four digits always suffice. Year 987 is sent
             // as "0987".
-            num=beaconNextServiceDate.Year;
-            value[8] = (byte)((num / 1000)+ 0x30);
-            value[9] = (byte)(((num % 1000) / 100)+ 0x30);
-            value[10] = (byte)(((num % 100) / 10)+ 0x30);
-            value[11] = (byte)((num % 10)+ 0x30);
+            datePart=beaconNextServiceDate.Year;
+            value[8] = (byte)((datePart / 1000)+ 0x30);
+            value[9] = (byte)(((datePart % 1000) / 100)+ 0x30);
+            value[10] = (byte)(((datePart % 100) / 10)+ 0x30);
+            value[11] = (byte)((datePart % 10)+ 0x30);
 
             return SendMeltafenMon(ReceiverMacAdr, MeltafenMonProtocol.NBVMON_COMMAND.TC_PARAMETER_WRITE, value);
         }

@@ -407,9 +407,9 @@ namespace TaldaLia.Scheduling.Tasks
                             break;
                     }
                     CommandMeltafenMonActivateWLink cmd7 = new CommandMeltafenMonActivateWLink(uint.MaxValue, CommandMeltafenMonActivateWLink.WLinkActivities.Active8Min);
-                    for (int num = 0; num < 3; num++)
+                    for (int send = 0; send < 3; send++)
                     {
-                        if (num != 0)
+                        if (send != 0)
                         {
                             Thread.Sleep(1500);
                         }

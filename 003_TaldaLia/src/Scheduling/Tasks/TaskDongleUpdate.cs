@@ -83,29 +83,29 @@ namespace TaldaLia.Scheduling.Tasks
             {
                 return result;
             }
-            uint num1 = 0;
-            byte num2 = 0;
+            uint offset = 0;
+            byte position = 0;
             byte[] dest = new byte[4U + this.codeSizePerMessage];
-            byte[] src = new byte[(int)this.codeSizePerMessage];
+            byte[] src = new byte[this.codeSizePerMessage];
             // Each message is a 4-byte flash address in host byte order, followed by
             // codeSizePerMessage bytes. With 64 bytes per message and a 150-byte image, messages
             // start at offsets 0, 64 and 128, and the last one holds 22 image bytes and 42 padding
             // bytes. A size of 0 sends nothing.
-            while (num1 < this.flashAreaSize && (int)num2 < (int)this.codeSizePerMessage)
+            while (offset < this.flashAreaSize && position < this.codeSizePerMessage)
             {
-                Array.Copy(BitConverter.GetBytes(this.flashStartAddress + num1), (Array)dest, 4);
-                for (int index = 0; index < (int)this.codeSizePerMessage; ++index)
+                Array.Copy(BitConverter.GetBytes(this.flashStartAddress + offset), dest, 4);
+                for (int index = 0; index < this.codeSizePerMessage; ++index)
                 {
                     // The tail of the last message is padded with 0xFF.
                     src[index] = byte.MaxValue;
                 }
-                for (; (int)num2 < (int)this.codeSizePerMessage && num1 < this.flashAreaSize; ++num2)
+                for (; position < this.codeSizePerMessage && offset < this.flashAreaSize; ++position)
                 {
-                    src[(int)num2] = this.firmware.FirmwareCodeData[(int)num1];
-                    ++num1;
+                    src[position] = this.firmware.FirmwareCodeData[offset];
+                    ++offset;
                 }
-                Array.Copy((Array)src, 0, (Array)dest, 4, (int)this.codeSizePerMessage);
-                num2 = (byte)0;
+                Array.Copy(src, 0, dest, 4, this.codeSizePerMessage);
+                position = 0;
                 // Data messages are sent without waiting for a result.
                 new CommandUD(this.macAdr, dest).SendCommand();
             }

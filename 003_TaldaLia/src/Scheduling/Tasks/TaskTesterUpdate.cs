@@ -77,27 +77,27 @@ namespace TaldaLia.Scheduling.Tasks
             {
                 return result;
             }
-            uint num1 = 0;
-            byte num2 = 0;
+            uint offset = 0;
+            byte position = 0;
             byte[] dest = new byte[4U + this.codeSizePerMessage];
-            byte[] src = new byte[(int)this.codeSizePerMessage];
+            byte[] src = new byte[this.codeSizePerMessage];
             // Each message is an address prefix plus one chunk, and the final chunk is padded with
             // 0xFF. For example, 32 bytes per message and a 70-byte image give three messages, the
             // last with 6 image bytes.
-            while (num1 < this.flashAreaSize && (int)num2 < (int)this.codeSizePerMessage)
+            while (offset < this.flashAreaSize && position < this.codeSizePerMessage)
             {
-                Array.Copy(BitConverter.GetBytes(this.flashStartAddress + num1), (Array)dest, 4);
-                for (int index = 0; index < (int)this.codeSizePerMessage; ++index)
+                Array.Copy(BitConverter.GetBytes(this.flashStartAddress + offset), dest, 4);
+                for (int index = 0; index < this.codeSizePerMessage; ++index)
                 {
                     src[index] = byte.MaxValue;
                 }
-                for (; (int)num2 < (int)this.codeSizePerMessage && num1 < this.flashAreaSize; ++num2)
+                for (; position < this.codeSizePerMessage && offset < this.flashAreaSize; ++position)
                 {
-                    src[(int)num2] = this.firmware.FirmwareCodeData[(int)num1];
-                    ++num1;
+                    src[position] = this.firmware.FirmwareCodeData[offset];
+                    ++offset;
                 }
-                Array.Copy((Array)src, 0, (Array)dest, 4, (int)this.codeSizePerMessage);
-                num2 = (byte)0;
+                Array.Copy(src, 0, dest, 4, this.codeSizePerMessage);
+                position = 0;
                 new CommandUD(this.macAdr, dest).SendCommand();
             }
             CommandUE command2 = new CommandUE(this.macAdr);
