@@ -90,7 +90,7 @@ namespace NORLANIA.HID.Commands
                                                  (received[2] == (0x04))
                                     );
 
-                write_stream();
+                write_stream(protocol);
             }
 
             Thread.Sleep(300);
@@ -128,8 +128,7 @@ namespace NORLANIA.HID.Commands
             }
         }
 
-        private void write_stream() {
-            IProtocol protocol = _sourcedest == USB_SOURCE_DEST.DONGLE ? (IProtocol)ProtocolDongle.Instance : ProtocolTester.Instance;
+        private void write_stream(IProtocol protocol) {
 
             lock (protocol) {
                 int offset = 0;
