@@ -20,7 +20,6 @@ namespace NORLANIA.HID
         /// payload keep values from earlier packets.
         /// </summary>
         private byte[] mRecData = new byte[255];
-        public byte[] _last_result = new byte[0];
         private byte[] _pulsedResult = new byte[0];
         private bool _pulsed = false;
 
@@ -252,7 +251,6 @@ namespace NORLANIA.HID
             // The size byte allows up to 255 bytes, which is the length of mRecData.
             Array.Copy(this.receiveBufferData, USB_DATA_START_POSITION, mRecData, mBytePosition, num_bytes);
 
-            _last_result = mRecData;
             // The rule sees the packet before the scan and history parsing below.
             CheckRuleOnReceive(mRecData);
 
