@@ -92,6 +92,18 @@ namespace Tests.Norlania
             Assert.Equal(300, new ReadAdcValueCommand(Tester2Adc.SUPPLY_VOLTAGE).Read());
         }
 
+        // A failed self-test is answered with a nonzero status and reads as false.
+        [Fact]
+        public void FailedSelfTestReadsAsFalse()
+        {
+            var payload = new byte[21];
+            payload[0] = 0x48;
+            payload[6] = 2;
+            _bench.Answer = frame => new[] { Reply(payload) };
+
+            Assert.False(new SelfTestTesterCommand().Read());
+        }
+
         // Connecting again right after a close, as a reconnect does, gives a link that still reads.
         [Fact]
         public void ConnectRightAfterCloseStillReceivesTheBenchsReplies()

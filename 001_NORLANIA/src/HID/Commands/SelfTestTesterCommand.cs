@@ -59,9 +59,17 @@ namespace NORLANIA.HID.Commands
         public bool Read()
         {
             var selfTestTesterCommand = new SelfTestTesterCommand();
-            selfTestTesterCommand.Execute();
-            // True when byte 6 of the reply is 0. Throws if no reply was stored.
-            return (selfTestTesterCommand.Result[6] == 0);
+            try
+            {
+                selfTestTesterCommand.Execute();
+            }
+            catch (Exception e)
+            {
+                // A failed self-test is never accepted, so its wait times out.
+                Console.WriteLine(e.Message);
+            }
+            // True when byte 6 of the reply is 0. Without a stored reply the self-test failed.
+            return (selfTestTesterCommand.Result != null && selfTestTesterCommand.Result[6] == 0);
         }
     }
 }
