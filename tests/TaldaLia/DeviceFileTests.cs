@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
+using System.Xml.Linq;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using TaldaLia.Device;
@@ -34,6 +36,34 @@ namespace Tests.TaldaLia
                 Assert.Equal(new[] { "2000054321", second.MacAddrString },
                     new[] { sheet.GetRow(5).GetCell(0).StringCellValue, sheet.GetRow(5).GetCell(1).StringCellValue });
                 Assert.Null(sheet.GetRow(6));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        // A configuration's print page and .bcf file show the settings chosen and their menu flags.
+        [Fact]
+        public void ConfigurationPrintAndFileCarryTheChosenSettings()
+        {
+            var config = new BeaconConfig
+            {
+                SearchMode = BeaconConfig.SearchModes.ProSearch,
+                AutoRevertToSendMode = BeaconConfig.AutoRevertToSend.On,
+                ShowMenuAutoRevertToSend = true,
+                ShowMenuGroupTest = false,
+            };
+            string page = config.GeneratePrintPage(BeaconConfig.DataSelectionSearchMode | BeaconConfig.DataSelectionAutoRevertToSendMode);
+            const string onAndShown = "</font></td><td><font size=\"-1\">on</font></td><td><font size=\"-1\">Yes</font>";
+            Assert.Contains("(SL)" + onAndShown, page);
+            Assert.Contains("(RM)" + onAndShown, page);
+
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bcf");
+            try
+            {
+                Assert.True(config.WriteToBcfFile(file, BeaconConfig.DataSelectionGroupTest));
+                Assert.Equal("False", XDocument.Load(file).Descendants("GroupTestAdj").Single().Value);
             }
             finally
             {

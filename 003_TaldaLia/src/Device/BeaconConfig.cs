@@ -1085,6 +1085,13 @@ namespace TaldaLia.Device
                 bcfFile.WriteStartElement("Configuration");
 
 
+                if ((validSettings & DataSelectionGroupTest) != 0)
+                {
+                    bcfFile.WriteStartElement("GroupTestAdj");
+                    bcfFile.WriteString(this.ShowMenuGroupTest.ToString());
+                    bcfFile.WriteEndElement();
+                }
+
                 if ((validSettings & DataSelectionLanguage) != 0)
                 {
                     bcfFile.WriteStartElement("LanguageAdj");
@@ -1384,17 +1391,16 @@ namespace TaldaLia.Device
                 switch (this.SearchMode)
                 {
                     case SearchModes.Standard:
-                        HtmlTable += "<td><font size=\"-1\">" + ml.ml_string(33, "on") + "</font></td>";
+                        HtmlTable += "<td><font size=\"-1\">" + ml.ml_string(31, "off") + "</font></td>";
                         break;
                     case SearchModes.ProSearch:
-                        HtmlTable += "<td><font size=\"-1\">" + ml.ml_string(31, "off") + "</font></td>";
+                        HtmlTable += "<td><font size=\"-1\">" + ml.ml_string(33, "on") + "</font></td>";
                         break;
                     default:
                         HtmlTable += "<td><font size=\"-1\">" + this.SearchMode.ToString() + "</font></td>";
                         break;
                 }
-                // This row always shows "No" in the device column, whatever the menu flag says.
-                HtmlTable += "<td><font size=\"-1\">" + ml.ml_string(382, "No") + "</font></td></tr>";
+                HtmlTable += "<td><font size=\"-1\">" + (ShowMenuProSearch ? ml.ml_string(381, "Yes") : ml.ml_string(382, "No")) + "</font></td></tr>";
             }
 
             // Tone (analog/digital)
@@ -1459,10 +1465,8 @@ namespace TaldaLia.Device
             if ((validSettings & DataSelectionAutoRevertToSendMode) != 0)
             {
                 HtmlTable += "<tr><td><font size=\"-1\">" + ml.ml_string(388, "No revert in motion") + " (RM)</font></td>";
-                HtmlTable += "<td><font size=\"-1\">" + ((NoAutoRevertInMotion == Switchs.On) ? ml.ml_string(33, "on") : ml.ml_string(31, "off")) + "</font></td>";
-                // The value comes from NoAutoRevertInMotion and the device column from
-                // ShowMenuNoAutoRevertInMotion.
-                HtmlTable += "<td><font size=\"-1\">" + (ShowMenuNoAutoRevertInMotion ? ml.ml_string(381, "Yes") : ml.ml_string(382, "No")) + "</font></td></tr>";
+                HtmlTable += "<td><font size=\"-1\">" + ((AutoRevertToSendMode == AutoRevertToSend.On) ? ml.ml_string(33, "on") : ml.ml_string(31, "off")) + "</font></td>";
+                HtmlTable += "<td><font size=\"-1\">" + (ShowMenuAutoRevertToSend ? ml.ml_string(381, "Yes") : ml.ml_string(382, "No")) + "</font></td></tr>";
             }
 
             // Group check distance
