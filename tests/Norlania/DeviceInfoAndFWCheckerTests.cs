@@ -28,5 +28,13 @@ namespace Tests.Norlania
             Assert.Equal(new BarryVersion(4, 20, 1234), version);
             Assert.True(DeviceInfoAndFWChecker.is_supported(new Prilano2 { FirmwareVersionWithSVN = version }));
         }
+
+        // The dongle's Bluetooth info: version, two unused bytes, the firmware revision, then the build time.
+        [Fact]
+        public void DonglesBluetoothInfoGivesItsFirmwareRevision()
+        {
+            var version = new BarryVersion(new byte[] { 1, 3, 0, 0, 0xD2, 0x04, 0, 0, 0x00, 0xF1, 0x53, 0x65 });
+            Assert.Equal(new BarryVersion(1, 3, 1234), version);
+        }
     }
 }

@@ -83,10 +83,10 @@ namespace NORLANIA.Models
             int new_major = (int)br.ReadByte();
             int new_Minor = (int)br.ReadByte();
             var unused = br.ReadUInt16();
-            var crc_ok_firmware_svnversion = br.ReadUInt32();
-
             // return as svn revision
             int svn_ref = (int)br.ReadUInt32();
+
+            var build_timestamp = br.ReadUInt32();
 
             return new int[] { new_major, new_Minor, svn_ref };
 
