@@ -49,11 +49,11 @@ namespace NORLANIA.Commands
                     try
                     {
                         new DongleResetCommand().Execute();
-                        // An exception from this retry is swallowed by the catch below, so the
-                        // reset path never propagates an error.
+                        // An exception from this retry is swallowed by the catch below only while
+                        // the dongle is gone.
                         new EnableBLEStickCommand(_scanning, true).Execute();
                     }
-                    catch { }
+                    catch (Exception) when (!HIDManager.Dongle.Connected) { }
                 }
                 // Only a failed retry with the dongle still connected shows the message and
                 // throws. With the dongle gone, the failure is silent.
