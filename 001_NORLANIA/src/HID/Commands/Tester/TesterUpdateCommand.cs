@@ -17,7 +17,8 @@ namespace NORLANIA.HID.Commands.Tester
 		}
 
 		/// <summary>
-		/// The auto-connector is restarted in finally, even when the update throws.
+		/// The auto-connector is restarted in finally, even when the update throws. A failed update
+		/// is rethrown to the caller.
 		/// </summary>
 		public override void Execute()
 		{
@@ -28,6 +29,7 @@ namespace NORLANIA.HID.Commands.Tester
 			catch(Exception e)
 			{
 				Console.WriteLine(e.ToString());
+				throw;
 			}
 			finally
 			{
@@ -68,6 +70,8 @@ namespace NORLANIA.HID.Commands.Tester
 			HIDManager.TesterAutoConnector.start();
 
 			Console.WriteLine("tester update success state: " + result.ToString());
+			if (!result)
+				throw new Exception("Tester update failed.");
 		}
 	}
 }
