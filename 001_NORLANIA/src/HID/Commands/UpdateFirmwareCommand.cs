@@ -38,8 +38,8 @@ namespace NORLANIA.HID.Commands
         }
 
         /// <summary>
-        /// Every exception in this block, including the battery and hardware checks, goes only to
-        /// the callback and is never rethrown.
+        /// With a callback, every exception in this block, including the battery and hardware checks,
+        /// goes only to the callback and is not rethrown. Without one, it reaches the caller.
         /// </summary>
         public override void Execute()
         {
@@ -128,7 +128,7 @@ namespace NORLANIA.HID.Commands
                 }
 
             }
-            catch
+            catch when (_callbac != null)
             {
                 _callbac?.Invoke();
             }
