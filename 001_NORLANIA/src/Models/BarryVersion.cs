@@ -86,8 +86,6 @@ namespace NORLANIA.Models
             // return as svn revision
             int svn_ref = (int)br.ReadUInt32();
 
-            var build_timestamp = br.ReadUInt32();
-
             return new int[] { new_major, new_Minor, svn_ref };
 
         }

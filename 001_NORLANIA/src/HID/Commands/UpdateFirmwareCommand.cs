@@ -130,7 +130,7 @@ namespace NORLANIA.HID.Commands
             }
             catch when (_callbac != null)
             {
-                _callbac?.Invoke();
+                _callbac.Invoke();
             }
         }
 
